@@ -6,7 +6,7 @@ using System.Xml.Linq;
 using System.Data;
 using System.Security;
 
-using FenmeVex.v310.Esquema.PL008d.Estrutura;
+using static FenmeVex.v310.Esquema.PL008d.Estrutura;
 using Zenlenex_Framework.Util;
 
 
