@@ -1,0 +1,36 @@
+namespace FenmeVex.wsNFeInutilizacaoBA {
+    using System.Web.Services.Protocols;
+    using System.Xml.Serialization;
+    
+    
+    /// <remarks/>
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Web.Services.WebServiceBindingAttribute(Name="NfeInutilizacaoSoap12", Namespace="http://www.portalfiscal.inf.br/nfe/wsdl/NfeInutilizacao")]
+    public partial class NfeInutilizacao : System.Web.Services.Protocols.SoapHttpClientProtocol {
+        
+        /// <remarks/>
+        public nfeCabecMsg nfeCabecMsgValue { get; set; }
+        
+        /// <remarks/>
+        [System.Web.Services.Protocols.SoapHeaderAttribute("nfeCabecMsgValue", Direction=System.Web.Services.Protocols.SoapHeaderDirection.InOut)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://www.portalfiscal.inf.br/nfe/wsdl/NfeInutilizacao/nfeInutilizacaoNF", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Bare)]
+        [return: System.Xml.Serialization.XmlElementAttribute("nfeInutilizacaoNFResult", Namespace="http://www.portalfiscal.inf.br/nfe/wsdl/NfeInutilizacao")]
+        public System.Xml.XmlNode nfeInutilizacaoNF([System.Xml.Serialization.XmlElementAttribute(Namespace="http://www.portalfiscal.inf.br/nfe/wsdl/NfeInutilizacao")] System.Xml.XmlNode nfeDadosMsg) {
+            object[] results = this.Invoke("nfeInutilizacaoNF", new object[] {
+                        nfeDadosMsg});
+            return ((System.Xml.XmlNode)(results[0]));
+        }
+    }
+    
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.portalfiscal.inf.br/nfe/wsdl/NfeInutilizacao")]
+    [System.Xml.Serialization.XmlRootAttribute(Namespace="http://www.portalfiscal.inf.br/nfe/wsdl/NfeInutilizacao", IsNullable=false)]
+    public partial class nfeCabecMsg : System.Web.Services.Protocols.SoapHeader {
+        
+        /// <remarks/>
+        public string cUF { get; set; }
+        
+        /// <remarks/>
+        public string versaoDados { get; set; }
+    }
+}
