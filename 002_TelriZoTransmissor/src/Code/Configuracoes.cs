@@ -18,7 +18,7 @@ using System.Threading;
 
 namespace TelriZo.Transmissor.Code
 {
-    public class Configuracoes : clPropriedades
+    public partial class Configuracoes : clPropriedades
     {
         #region Propriedades
 
@@ -143,7 +143,7 @@ namespace TelriZo.Transmissor.Code
 
         public static string Mensagem { get; set; }
 
-        public static clCores Cor_Transmissor
+        public static clCores CoresTransmissor
         {
             get { return cor_transmissor; }
             set { cor_transmissor = value; }
@@ -676,7 +676,7 @@ namespace TelriZo.Transmissor.Code
                         break;
                     case 1031:
                     case 2031:
-                        xTpProcesso = TpProcesso.ConsultaNF;
+                        xTpProcesso = TpProcesso.Consulta;
                         break;
                     case 1051:
                     case 2051:

@@ -5,6 +5,7 @@ namespace TelriZo.Transmissor.Code {
     using System;
     using System.Text;
     using System.Threading.Tasks;
+    using Task = System.Threading.Tasks.Task;
 
     /// <summary>
     /// Registers this agent as a device in the hub, then blocks receiving pushed messages. Failures

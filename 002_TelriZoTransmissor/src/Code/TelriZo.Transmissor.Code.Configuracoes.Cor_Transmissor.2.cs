@@ -5,7 +5,7 @@ using System.Windows.Automation.Provider;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows;
-using TelriZo.Transmissor.Code.Config;
+using static TelriZo.Transmissor.Code.Config.Arvore;
 
 namespace TelriZo.Transmissor.Code
 {

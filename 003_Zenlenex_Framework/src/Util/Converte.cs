@@ -106,7 +106,7 @@ namespace Zenlenex_Framework.Util
         }
 
         /// <summary>
-        /// Converte em data; um texto com fuso (ex. 2026-12-13T10:00:00-03:00) mantém a hora
+        /// Converte em data (cultura atual, depois pt-BR, depois invariante); um texto com fuso (ex. 2026-12-13T10:00:00-03:00) mantém a hora
         /// local escrita. Vazio ou inválido dá DateTime.Now quando xDataAtual, senão MinValue.
         /// </summary>
         public static DateTime CDate(object xValor, bool xDataAtual = false)
@@ -128,6 +128,8 @@ namespace Zenlenex_Framework.Util
             if (lTexto.Length > 10 && lTexto[10] == 'T' && DateTimeOffset.TryParse(lTexto, CultureInfo.InvariantCulture, DateTimeStyles.None, out lOffset))
                 return lOffset.DateTime;
             DateTime lData;
+            if (DateTime.TryParse(lTexto, CultureInfo.CurrentCulture, DateTimeStyles.None, out lData))
+                return lData;
             if (DateTime.TryParse(lTexto, CulturaBR, DateTimeStyles.None, out lData))
                 return lData;
             if (DateTime.TryParse(lTexto, CultureInfo.InvariantCulture, DateTimeStyles.None, out lData))

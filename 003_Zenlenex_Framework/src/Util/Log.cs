@@ -22,6 +22,14 @@ namespace Zenlenex_Framework.Util
                 SalvarLog(PastaLog, xNome + "_" + DateTime.Now.ToString("yyyyMMdd") + ".log", DateTime.Now.ToString("HH:mm:ss") + " " + xTexto);
         }
 
+        /// <summary>
+        /// Grava o texto no log geral do dia.
+        /// </summary>
+        public static void SalvarLogDia(string xTexto)
+        {
+            SalvarLogDia("Log", xTexto);
+        }
+
         public static void SalvarLog(string xNome, string xTexto)
         {
             if (HabilitarLog)

@@ -748,7 +748,8 @@ namespace FenmeVex.v400.Esquema
             CCe,
             ConsultaStatus,
             ConsultaCadastro,
-            Manifesto
+            Manifesto,
+            EnviaDPEC
         }
 
         /// <summary>
