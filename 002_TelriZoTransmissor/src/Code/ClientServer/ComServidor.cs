@@ -14,15 +14,15 @@ namespace TelriZo.Transmissor.Code.ClientServer
         public static class Consultas
         {
             /// <summary>
-            /// Tema de cores do domínio e loja, lido do serviço master; null quando a consulta
-            /// falha. As cores vêm em hexadecimal (#RRGGBB).
+            /// Tema de cores do domínio e loja, lido do serviço master (cores em #RRGGBB). Sem
+            /// resposta do serviço, vale o tema padrão do Transmissor (Configuracoes.CoresTransmissor).
             /// </summary>
             public static clCores ConsultarCorZenlenex(string xDominio, int xIdLoja)
             {
                 var wsConsulta = new WsMaster.Consultas();
                 XElement xCores = wsConsulta.Registro_Consultar_Cores(xDominio, xIdLoja);
                 if (wsConsulta.RetNumero == 1 || xCores == null)
-                    return null;
+                    return Configuracoes.CoresTransmissor;
 
                 return new clCores
                 {
