@@ -64,16 +64,17 @@ namespace SefazSimulador
 
         private void Atender(HttpListenerContext xContexto)
         {
-            string texto = new StreamReader(xContexto.Request.InputStream, Encoding.UTF8).ReadToEnd();
-            var envelope = XDocument.Parse(texto, LoadOptions.PreserveWhitespace).Root;
-            XNamespace soap = envelope.Name.Namespace;
-            XElement dados = envelope.Element(soap + "Body").Elements().First();
-            string acao = xContexto.Request.Headers["SOAPAction"] ?? xContexto.Request.ContentType.Split(';').Select(p => p.Trim()).FirstOrDefault(p => p.StartsWith("action=")) ?? "";
-            string metodo = acao.Replace("action=", "").Trim('"').Split('/').Last();
+            XNamespace soap = "http://www.w3.org/2003/05/soap-envelope";
             XElement resposta;
             int codigo = 200;
             try
             {
+                string texto = new StreamReader(xContexto.Request.InputStream, Encoding.UTF8).ReadToEnd();
+                var envelope = XDocument.Parse(texto, LoadOptions.PreserveWhitespace).Root;
+                soap = envelope.Name.Namespace;
+                XElement dados = envelope.Element(soap + "Body").Elements().First();
+                string acao = xContexto.Request.Headers["SOAPAction"] ?? (xContexto.Request.ContentType ?? "").Split(';').Select(p => p.Trim()).FirstOrDefault(p => p.StartsWith("action=")) ?? "";
+                string metodo = acao.Replace("action=", "").Trim('"').Split('/').Last();
                 lock (trava)
                     resposta = new XElement(dados.Name.Namespace + (metodo + "Result"), Responder(dados.Elements().First()));
             }
