@@ -61,6 +61,18 @@ namespace FenmeVex.Tests
             Assert.True(AssinaturaConfere(xml.Element(Nfe + "evento").ToString(SaveOptions.DisableFormatting)));
         }
 
+        [Fact]
+        public void AssinaValida_ManifestacaoEmLoteDeEvento()
+        {
+            var manif = new A400().xmlEventoManifestacao(2, 91, "99888777000166", Notas.Chave, "2026-12-13T10:00:00-03:00", 1, A400.tpManifestacao.Confirmacao_da_Operacao, "");
+            X509Certificate2 cert = null;
+            string env = A400.Registro_AssinaValidaXML(TpProcesso.Manifesto, Certificados.Valido, "ND", "", "", "", "", Notas.SemDeclaracao(manif), ref cert, 2);
+
+            var xml = XElement.Parse(env);
+            Assert.Equal("envEvento", xml.Name.LocalName);
+            Assert.True(AssinaturaConfere(xml.Element(Nfe + "evento").ToString(SaveOptions.DisableFormatting)));
+        }
+
         [Theory]
         [InlineData(2, true)]
         [InlineData(3, false)]

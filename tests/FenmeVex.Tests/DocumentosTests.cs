@@ -1,9 +1,13 @@
+using System;
+using System.Globalization;
 using System.Linq;
+using System.Threading;
 using System.Xml.Linq;
 using Xunit;
 using A200 = FenmeVex.v200.Esquema.PL006q.Arquivos;
 using A310 = FenmeVex.v310.Esquema.PL008d.Arquivos;
 using A400 = FenmeVex.v400.Esquema.Arquivos;
+using E3 = FenmeVex.v310.Esquema.PL008d.Estrutura;
 using E4 = FenmeVex.v400.Esquema.PL009v.Estrutura;
 
 namespace FenmeVex.Tests
@@ -44,6 +48,32 @@ namespace FenmeVex.Tests
         }
 
         [Fact]
+        public void Txt_ICMS10ECombustivelNaCulturaComVirgula()
+        {
+            string txt = Notas.Txt().Replace("M|1.00|\nN02|0|00|3|20.00|18.0000|3.60|", "LA|320102001|12.5||15.5|SP|\nM|1.00|\nN03|0|10|3|20.00|18.0000|3.60|4|30.0000||26.00|18.0000|1.08|");
+            var cultura = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("pt-BR");
+            try
+            {
+                var arq = new A310();
+                var xml = XElement.Parse(arq.xmlAutorizacao(txt));
+                Assert.Equal(0, arq.RetNumero);
+                var icms = xml.Descendants(Nfe + "ICMS10").Single();
+                Assert.Equal("10", icms.Element(Nfe + "CST").Value);
+                Assert.Equal("4", icms.Element(Nfe + "modBCST").Value);
+                Assert.Equal("26.00", icms.Element(Nfe + "vBCST").Value);
+                Assert.Equal("1.08", icms.Element(Nfe + "vICMSST").Value);
+                var comb = xml.Descendants(Nfe + "comb").Single();
+                Assert.Equal(12.5m, decimal.Parse(comb.Element(Nfe + "pMixGN").Value, CultureInfo.InvariantCulture));
+                Assert.Equal(15.5m, decimal.Parse(comb.Element(Nfe + "qTemp").Value, CultureInfo.InvariantCulture));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = cultura;
+            }
+        }
+
+        [Fact]
         public void Secoes_GeramNFe400E310()
         {
             var nfe4 = XElement.Parse(Notas.NFe400());
@@ -66,6 +96,76 @@ namespace FenmeVex.Tests
             Assert.Contains("Razão Social - Tag Emitente", emit.RetTexto);
             // Sem validação a linha é montada mesmo assim.
             Assert.NotNull(emit.GerarEmit(false));
+        }
+
+        [Fact]
+        public void Secoes_v400GruposDoItemNaOrdemDoLeiaute()
+        {
+            Guid id = Guid.NewGuid();
+            var rastro = new E4.Rastro { Rastro_idProd = id.ToString(), Rastro_nLote = "L1", Rastro_qLote = 1, Rastro_dFab = new DateTime(2026, 1, 1), Rastro_dVal = new DateTime(2027, 1, 1) };
+            var tabRastro = rastro.TabRastro();
+            rastro.GerarRastro(tabRastro, false);
+            var pags = new[] { new E4.Pag { Pag_idPag = Guid.NewGuid(), Pag_tPag = 1, Pag_vPag = 60, Pag_vTroco = 5 }, new E4.Pag { Pag_idPag = Guid.NewGuid(), Pag_tPag = 3, Pag_vPag = 45 } };
+            var xml = XElement.Parse(Notas.NFe400(xItem: d =>
+            {
+                if (d.Det_nItem == 1)
+                {
+                    d.Det_idProd = id;
+                    d.Det_Comb_cProdANP = "320102001"; d.Det_Comb_descANP = "GASOLINA"; d.Det_Comb_UFCons = "SP"; d.Det_Comb_qBCProd = 3; d.Det_Comb_vAliqProd = 0.1m; d.Det_Comb_vCIDE = 0.3m;
+                    d.Det_CST = 419; d.Det_vBCSTRet = 10; d.Det_vICMSSTRet = 2; d.Det_vBCSTDest = 20; d.Det_vICMSSTDest = 3;
+                    d.Det_ImpDevol_habilitar = true; d.Det_ImpDevol_pDevol = 100; d.Det_ImpDevol_vIPIDevol = 1;
+                }
+                else
+                {
+                    d.Det_Issqn_habilitar = true; d.Det_Issqn_nProcesso = "PROC123";
+                }
+            }, xPags: pags, xTabRastro: tabRastro));
+
+            var det = xml.Descendants(Nfe + "det").ToList();
+            Assert.Equal(new[] { "prod", "imposto", "impostoDevol" }, det[0].Elements().Select(e => e.Name.LocalName));
+            var prod = det[0].Element(Nfe + "prod").Elements().Select(e => e.Name.LocalName).ToList();
+            Assert.True(prod.IndexOf("rastro") >= 0 && prod.IndexOf("rastro") < prod.IndexOf("comb"));
+            Assert.Equal("3.0000", det[0].Descendants(Nfe + "qBCProd").Single().Value);
+            Assert.Equal("3.00", det[0].Descendants(Nfe + "vICMSSTDest").Single().Value);
+            Assert.Equal("PROC123", det[1].Descendants(Nfe + "nProcesso").Single().Value);
+            var pag = xml.Descendants(Nfe + "pag").Single();
+            Assert.Equal(new[] { "detPag", "detPag", "vTroco" }, pag.Elements().Select(e => e.Name.LocalName));
+            Assert.Equal("5.00", pag.Element(Nfe + "vTroco").Value);
+        }
+
+        [Fact]
+        public void Secoes_LinhasDasTabelas()
+        {
+            var ide = new E4.Ide { Ide_dhCont = null };
+            Assert.Equal(string.Empty, ide.GerarIde(false).Rows[0]["ide_dhcont"]);
+            Assert.Equal("011912345678", new E4.Emit { Emit_fone = "(011) 91234-5678" }.GerarEmit(false).Rows[0]["emit_fone"]);
+            Assert.Equal("011912345678", new E4.Dest { Dest_fone = "(011) 91234-5678", Dest_habilitar = true }.GerarDest(false).Rows[0]["dest_fone"]);
+            var det4 = new E4.Det { Det_modBCST = 4 };
+            var tab4 = det4.TabDet();
+            det4.GerarDet(tab4, false);
+            Assert.Equal("4", tab4.Rows[0]["det_modbcst"]);
+
+            var det3 = new E3.Det { Det_idProd = Guid.NewGuid(), Det_modBCST = 4 };
+            var tab3 = det3.TabDet();
+            det3.GerarDet(tab3, false);
+            Assert.Equal("4", tab3.Rows[0]["det_modbcst"]);
+            Assert.Equal("2026-12-13", new E3.Total { Total_Issqn_dCompet = new DateTime(2026, 12, 13) }.GerarTotal().Rows[0]["total_issqn_dcompet"]);
+            var di = new E3.DI { Di_idProd = det3.Det_idProd, Di_idDI = Guid.NewGuid(), Di_nDI = "2612345678", Di_dDI = DateTime.Today, Di_dDesemb = DateTime.Today };
+            var tabDi = di.TabDI();
+            di.GerarDI(tabDi, false);
+            Assert.Contains("<nDI>2612345678</nDI>", FenmeVex.v310.Esquema.PL008d.Tabelas.RetornaDi(tabDi, new E3.Adi().TabAdi(), det3.Det_idProd));
+        }
+
+        [Fact]
+        public void Pedidos_TextoLivreComCaracteresDoXml()
+        {
+            const string texto = "ERRO NO NOME A & B <LTDA>";
+            var a4 = new A400();
+            Assert.Equal(texto, XElement.Parse(a4.xmlEventoCCe(2, 35, "11222333000181", Notas.Chave, "2026-12-13T10:00:00-03:00", 1, texto)).Descendants(Nfe + "xCorrecao").Single().Value);
+            Assert.Equal(texto, XElement.Parse(a4.xmlEventoCancelamento(2, 35, "11222333000181", Notas.Chave, "2026-12-13T10:00:00-03:00", 1, texto, "135260000000001")).Descendants(Nfe + "xJust").Single().Value);
+            var a2 = new A200();
+            Assert.Equal(texto, XElement.Parse(a2.xmlEventoCce(2, 35, "11222333000181", Notas.Chave, "2026-12-13T10:00:00-03:00", 1, texto, "")).Descendants(Nfe + "xCorrecao").Single().Value);
+            Assert.Equal(texto, XElement.Parse(a2.xmlEventoCancelamento(2, 35, "11222333000181", Notas.Chave, "2026-12-13T10:00:00-03:00", 1, texto, "135260000000001")).Descendants(Nfe + "xJust").Single().Value);
         }
 
         [Fact]

@@ -1,7 +1,9 @@
 using System;
 using System.Net;
 using System.Net.Sockets;
+using System.Linq;
 using System.Security.Cryptography.X509Certificates;
+using System.Xml.Linq;
 using Xunit;
 using A200 = FenmeVex.v200.Esquema.PL006q.Arquivos;
 using A310 = FenmeVex.v310.Esquema.PL008d.Arquivos;
@@ -136,6 +138,20 @@ namespace FenmeVex.Tests
             Assert.Equal("101", status);
             s.NFeConsulta(url, 35, Certificados.Valido, arq.xmlConsulta(2, Chave(999)), out _, out _, out status, out _, out _);
             Assert.Equal("217", status);
+        }
+
+        [Fact]
+        public void DeclaracaoDeOutraFormaOuAusente()
+        {
+            var s = new FenmeVex.v310.Servicos();
+            s.NFeAutorizacao(url, 35, Certificados.Valido, Lote(208).Replace("?><enviNFe", "?>\n<enviNFe"), out _, out _, out string status, out _);
+            Assert.Equal("103", status);
+
+            string chave = Autoriza(209, out string protocolo);
+            string canc = Notas.SemDeclaracao(Cancelamento(chave, protocolo));
+            string ret = s.NFeEvento(url, 35, Certificados.Valido, "<?xml version=\"1.0\"?>" + canc, out _, out _, out status, out _, out _);
+            Assert.Equal("135", status);
+            Assert.Equal(XElement.Parse(canc).ToString(), XElement.Parse(ret).Elements().First().ToString());
         }
 
         [Fact]

@@ -32,6 +32,17 @@ namespace FenmeVex.Tests
         }
 
         [Fact]
+        public void V400_StatusEProcessosTemSeusLeiautes()
+        {
+            XElement erros;
+            const string ns = " xmlns=\"http://www.portalfiscal.inf.br/nfe\"";
+            Assert.True(V4.ValidaXml.ValidaArqXML(V4.ValidaXml.tpValida.ConsultaStatus, "ND", "<consStatServ" + ns + " versao=\"4.00\"><tpAmb>2</tpAmb><cUF>35</cUF><xServ>STATUS</xServ></consStatServ>", out erros), erros.ToString());
+            Assert.False(V4.ValidaXml.ValidaArqXML(V4.ValidaXml.tpValida.ConsultaStatus, "ND", "<consStatServ" + ns + " versao=\"4.00\"><tpAmb>9</tpAmb><cUF>35</cUF><xServ>STATUS</xServ></consStatServ>", out erros));
+            Assert.False(V4.ValidaXml.ValidaArqXML(V4.ValidaXml.tpValida.ProcInutilizacao, "ND", "<ProcInutNFe" + ns + " versao=\"4.00\"><x/></ProcInutNFe>", out erros));
+            Assert.False(V4.ValidaXml.ValidaArqXML(V4.ValidaXml.tpValida.ProcCce, "ND", "<procEventoNFe" + ns + " versao=\"1.00\"><x/></procEventoNFe>", out erros));
+        }
+
+        [Fact]
         public void V310_NFeEEventosAssinados()
         {
             string erros;

@@ -55,7 +55,7 @@ namespace FenmeVex.v200
                 // Header data version must match the versao attribute of the consReciNFe root
                 // built by Arquivos.xmlRetAutorizacao.
                 xCab.versaoDados = "2.00";
-                wsNFeRetAutorizacaoV3.NfeRetAutorizacao xWs = new wsNFeRetAutorizacaoV3.NfeRetAutorizacao();
+                using wsNFeRetAutorizacaoV3.NfeRetAutorizacao xWs = new wsNFeRetAutorizacaoV3.NfeRetAutorizacao();
                 xWs.SoapVersion = System.Web.Services.Protocols.SoapProtocolVersion.Soap12;
                 xWs.Url = xWS;
                 // Null when the certificate cannot be read; that case returns without calling the
@@ -90,9 +90,7 @@ namespace FenmeVex.v200
                     //Inicializa o cabeçalho da mensagem na propriedade que foi criada no Reference.cs
                     xWs.nfeCabecMsgValue = xCab;
                     //Invoca o método que envia o XML para o SEFAZ
-                    System.Xml.XmlNode xResult = xWs.nfeRetAutorizacaoLote(arqxml.ChildNodes[1]);
-                    // The client is disposed only on the success path; an exception from the call
-                    // skips this line.
+                    System.Xml.XmlNode xResult = xWs.nfeRetAutorizacaoLote(arqxml.DocumentElement);
                     xWs.Dispose();
                     // The service returns the element's inner content, so it is wrapped in a
                     // retAutNFe root to give the caller a whole document.
@@ -171,7 +169,7 @@ namespace FenmeVex.v200
                 // Status query uses data version 2.01, not 2.00, and it must match the consSitNFe
                 // built by Arquivos.xmlConsulta.
                 xCab.versaoDados = "2.01";
-                wsNFeConsultaV3.NfeConsulta2 xWs = new wsNFeConsultaV3.NfeConsulta2();
+                using wsNFeConsultaV3.NfeConsulta2 xWs = new wsNFeConsultaV3.NfeConsulta2();
                 xWs.SoapVersion = System.Web.Services.Protocols.SoapProtocolVersion.Soap12;
                 xWs.Url = xWS;
                 X509Certificate2 certificado = x509.RetornarCertificado(xCertificado);
@@ -199,7 +197,7 @@ namespace FenmeVex.v200
                     xWs.nfeCabecMsgValue = xCab;
                     // Same rule as the batch query: index 1 must be the consSitNFe root, after the
                     // declaration.
-                    System.Xml.XmlNode xResult = xWs.nfeConsultaNF2(arqxml.ChildNodes[1]);
+                    System.Xml.XmlNode xResult = xWs.nfeConsultaNF2(arqxml.DocumentElement);
                     xWs.Dispose();
                     string retorno = xResult.InnerXml.ToString();
                     // Inner content is wrapped in a retConsSitNFe root; the tags are then read
@@ -266,7 +264,7 @@ namespace FenmeVex.v200
                 // Events use data version 1.00, which matches the envEvento and evento roots built
                 // in Arquivos.
                 xCab.versaoDados = "1.00";
-                wsNFeRecepcaoEventoV3.RecepcaoEvento xWs = new wsNFeRecepcaoEventoV3.RecepcaoEvento();
+                using wsNFeRecepcaoEventoV3.RecepcaoEvento xWs = new wsNFeRecepcaoEventoV3.RecepcaoEvento();
                 xWs.SoapVersion = System.Web.Services.Protocols.SoapProtocolVersion.Soap12;
                 xWs.Url = xWS;
                 X509Certificate2 certificado = x509.RetornarCertificado(xCertificado);
@@ -292,8 +290,8 @@ namespace FenmeVex.v200
                     }
                     xWs.ClientCertificates.Add(certificado);
                     xWs.nfeCabecMsgValue = xCab;
-                    // Expects xArqXml to be an envEvento document whose root is ChildNodes[1].
-                    System.Xml.XmlNode xResult = xWs.nfeRecepcaoEvento(arqxml.ChildNodes[1]);
+                    // Expects xArqXml to be an envEvento document.
+                    System.Xml.XmlNode xResult = xWs.nfeRecepcaoEvento(arqxml.DocumentElement);
                     xWs.Dispose();
                     string retorno = xResult.InnerXml.ToString();
                     retorno = "<retEvento xmlns=\"http://www.portalfiscal.inf.br/nfe\" versao=\"1.00\">" + retorno + "</retEvento>";
@@ -317,10 +315,8 @@ namespace FenmeVex.v200
                     // Evento registrado, monta o procEventoNFe
                     if ((new string[] { "135", "136", "155", "101", "151" }.Contains(xCodStatusRet)))
                     {
-                        // Substring(38) drops the XML declaration written by Arquivos: the string
-                        // <?xml version="1.0" encoding="UTF-8"?> is exactly 38 characters. Input
-                        // with any other prefix loses or keeps the wrong characters.
-                        retorno = "<?xml version=\"1.0\" encoding=\"UTF-8\"?><procEventoNFe xmlns=\"http://www.portalfiscal.inf.br/nfe\" versao=\"1.00\">" + xArqXml.Substring(38, xArqXml.Length - 38).Trim() + retorno.Trim() + "</procEventoNFe>";
+                        // The sent document's own XML declaration, when there is one, is dropped.
+                        retorno = "<?xml version=\"1.0\" encoding=\"UTF-8\"?><procEventoNFe xmlns=\"http://www.portalfiscal.inf.br/nfe\" versao=\"1.00\">" + xArqXml.Substring(xArqXml.StartsWith("<?xml") ? xArqXml.IndexOf("?>") + 2 : 0).Trim() + retorno.Trim() + "</procEventoNFe>";
                     }
                     //Formatar retorno
                     RetNumero = 0;

@@ -90,9 +90,8 @@ namespace FenmeVex.v310 {
         objService.ClientCertificates.Add(x509cert);
         objService.nfeCabecMsgValue = objcabec; 
 
-        // The request body is the document's second child node. The input is therefore expected to
-        // have one node, such as an XML declaration, ahead of the root element.
-        XmlNode xRetorno = objService.nfeAutorizacaoLote(XmlAssinado.ChildNodes[1]);
+        // The request body is the document's root element, with or without a declaration ahead.
+        XmlNode xRetorno = objService.nfeAutorizacaoLote(XmlAssinado.DocumentElement);
         objService.Dispose();
 
         // InnerXml drops the reply's own outer element. The wrapper on the next line puts a
@@ -178,7 +177,7 @@ namespace FenmeVex.v310 {
           Url = xWS,
           nfeCabecMsgValue = objcabec
         };
-        XmlNode xRetorno = objService.nfeAutorizacaoLote(XmlAssinado.ChildNodes[1]);
+        XmlNode xRetorno = objService.nfeAutorizacaoLote(XmlAssinado.DocumentElement);
 
         // The protocol block is taken out first. The next step strips it from the batch text, so
         // the two documents do not repeat it.
@@ -293,7 +292,7 @@ namespace FenmeVex.v310 {
         objService.ClientCertificates.Add(x509cert);
         objService.nfeCabecMsgValue = objcabec; 
         
-        XmlNode xRetorno = objService.nfeRetAutorizacaoLote(XmlAssinado.ChildNodes[1]);
+        XmlNode xRetorno = objService.nfeRetAutorizacaoLote(XmlAssinado.DocumentElement);
         objService.Dispose();
 
         // The reply's inner content is re-rooted under retAutNFe so the tag lookups see one
@@ -390,7 +389,7 @@ namespace FenmeVex.v310 {
         objService.ClientCertificates.Add(x509cert);
         objService.nfeCabecMsgValue = objcabec; 
         
-        XmlNode xRetorno = objService.nfeConsultaNF2(XmlAssinado.ChildNodes[1]);
+        XmlNode xRetorno = objService.nfeConsultaNF2(XmlAssinado.DocumentElement);
         objService.Dispose();
 
         string strRetorno = xRetorno.InnerXml.ToString();
@@ -475,7 +474,7 @@ namespace FenmeVex.v310 {
         objService.ClientCertificates.Add(x509cert);
         objService.nfeCabecMsgValue = objcabec; 
         
-        XmlNode xRetorno = objService.nfeInutilizacaoNF2(XmlAssinado.ChildNodes[1]);
+        XmlNode xRetorno = objService.nfeInutilizacaoNF2(XmlAssinado.DocumentElement);
         objService.Dispose();
         // This reply is not wrapped in a root element, unlike the other services, so the returned
         // text is the raw inner content.
@@ -557,7 +556,7 @@ namespace FenmeVex.v310 {
         objService.ClientCertificates.Add(x509cert);
         objService.nfeCabecMsgValue = objcabec; 
         
-        XmlNode xRetorno = objService.consultaCadastro2(XmlAssinado.ChildNodes[1]);
+        XmlNode xRetorno = objService.consultaCadastro2(XmlAssinado.DocumentElement);
         objService.Dispose();
         string strRetorno = xRetorno.InnerXml.ToString();
 
@@ -636,7 +635,7 @@ namespace FenmeVex.v310 {
         objService.ClientCertificates.Add(x509cert);
         objService.nfeCabecMsgValue = objcabec; 
 
-        XmlNode xRetorno = objService.nfeRecepcaoEvento(XmlAssinado.ChildNodes[1]);
+        XmlNode xRetorno = objService.nfeRecepcaoEvento(XmlAssinado.DocumentElement);
         objService.Dispose();
         string strRetorno = xRetorno.InnerXml.ToString();
         strRetorno = "<retEvento xmlns=\"http://www.portalfiscal.inf.br/nfe\" versao=\"1.00\">" + strRetorno + "</retEvento>";
@@ -663,7 +662,7 @@ namespace FenmeVex.v310 {
 
         //portanto aqui irei concatenar manualmente a TAG do evento enviado com a TAG do retorno.
         if (new string[] { "135", "136", "155", "101", "151" }.Contains(xmlRetStatus))
-          strRetorno = "<procEventoNFe xmlns=\"http://www.portalfiscal.inf.br/nfe\" versao=\"1.00\">" + xArqXml.Substring(38, xArqXml.Length - 38).Trim() + strRetorno.Trim() + "</procEventoNFe>";
+          strRetorno = "<procEventoNFe xmlns=\"http://www.portalfiscal.inf.br/nfe\" versao=\"1.00\">" + xArqXml.Substring(xArqXml.StartsWith("<?xml") ? xArqXml.IndexOf("?>") + 2 : 0).Trim() + strRetorno.Trim() + "</procEventoNFe>";
 
         RetNumero = 0;
         RetTexto = xmlRetMotivo + " - " + xmlRetStatus + " Data: " + xmlRetData;
@@ -726,7 +725,7 @@ namespace FenmeVex.v310 {
         if (dVencCert < DateTime.Now.AddMonths(1))
           xObservacao = "ATENÇÃO. Seu Certificado Digital expirará no dia " + dVencCert.ToString("dd/MM/yyyy");
         objService.ClientCertificates.Add(x509cert);
-        XmlNode xRetorno = objService.nfeDistDFeInteresse(XmlAssinado.ChildNodes[1]);
+        XmlNode xRetorno = objService.nfeDistDFeInteresse(XmlAssinado.DocumentElement);
         objService.Dispose();
         string strRetorno = xRetorno.InnerXml.ToString();
 
@@ -817,7 +816,7 @@ namespace FenmeVex.v310 {
         if (dVencCert < DateTime.Now.AddMonths(1))
           xObservacao = "ATENÇÃO. Seu Certificado Digital expirará no dia " + dVencCert.ToString("dd/MM/yyyy");
         objService.ClientCertificates.Add(x509cert);
-        XmlNode xRetorno = objService.nfeDistDFeInteresse(XmlAssinado.ChildNodes[1]);
+        XmlNode xRetorno = objService.nfeDistDFeInteresse(XmlAssinado.DocumentElement);
         objService.Dispose();
         string strRetorno = xRetorno.InnerXml.ToString();
 
@@ -902,7 +901,7 @@ namespace FenmeVex.v310 {
         if (dVencCert < DateTime.Now.AddMonths(1))
           xObservacao = "ATENÇÃO. Seu Certificado Digital expirará no dia " + dVencCert.ToString("dd/MM/yyyy");
         objService.ClientCertificates.Add(x509cert);
-        XmlNode xRetorno = objService.nfeDistDFeInteresse(XmlAssinado.ChildNodes[1]);
+        XmlNode xRetorno = objService.nfeDistDFeInteresse(XmlAssinado.DocumentElement);
         objService.Dispose();
         string strRetorno = xRetorno.InnerXml.ToString();
 
@@ -989,7 +988,7 @@ namespace FenmeVex.v310 {
           xObservacao = "ATENÇÃO. Seu Certificado Digital expirará no dia " + dVencCert.ToString("dd/MM/yyyy");
         objService.ClientCertificates.Add(x509cert);
         objService.nfeCabecMsgValue = objcabec;
-        XmlNode xRetorno = objService.nfeConsultaNFDest(XmlAssinado.ChildNodes[1]);
+        XmlNode xRetorno = objService.nfeConsultaNFDest(XmlAssinado.DocumentElement);
         objService.Dispose();
         string strRetorno = xRetorno.InnerXml.ToString();
         strRetorno = "<retConsNFeDest xmlns=\"http://www.portalfiscal.inf.br/nfe\" versao=\"1.01\">" + strRetorno + "</retConsNFeDest>";
@@ -1073,7 +1072,7 @@ namespace FenmeVex.v310 {
         objService.ClientCertificates.Add(x509cert);
         objService.nfeCabecMsgValue = objcabec; 
         
-        XmlNode xRetorno = objService.nfeDownloadNF(XmlAssinado.ChildNodes[1]);
+        XmlNode xRetorno = objService.nfeDownloadNF(XmlAssinado.DocumentElement);
         objService.Dispose();
         string strRetorno = xRetorno.InnerXml.ToString();
         strRetorno = "<retDownloadNFe xmlns=\"http://www.portalfiscal.inf.br/nfe\" versao=\"1.00\">" + strRetorno + "</retDownloadNFe>";
@@ -1169,7 +1168,7 @@ namespace FenmeVex.v310 {
         objService.ClientCertificates.Add(x509cert);
         objService.nfeCabecMsgValue = objcabec; 
         
-        System.Xml.XmlNode xRetorno = objService.nfeStatusServicoNF2(XmlAssinado.ChildNodes[1]);
+        System.Xml.XmlNode xRetorno = objService.nfeStatusServicoNF2(XmlAssinado.DocumentElement);
         objService.Dispose();
 
         XNamespace Ns = "http://www.portalfiscal.inf.br/nfe";
@@ -1236,7 +1235,7 @@ namespace FenmeVex.v310 {
         objService.ClientCertificates.Add(x509cert);
         objService.nfeCabecMsgValue = objcabec; 
         
-        XmlNode xRetorno = objService.nfeAutorizacaoLote(XmlAssinado.ChildNodes[1]);
+        XmlNode xRetorno = objService.nfeAutorizacaoLote(XmlAssinado.DocumentElement);
         objService.Dispose();
 
         string strRetorno = xRetorno.InnerXml.ToString();
@@ -1313,7 +1312,7 @@ namespace FenmeVex.v310 {
         objService.ClientCertificates.Add(x509cert);
         objService.nfeCabecMsgValue = objcabec; 
         
-        XmlNode xRetorno = objService.nfeAutorizacaoLote(XmlAssinado.ChildNodes[1]);
+        XmlNode xRetorno = objService.nfeAutorizacaoLote(XmlAssinado.DocumentElement);
         objService.Dispose();
 
         // The full reply is logged before parsing, so it survives a later failure.
@@ -1413,7 +1412,7 @@ namespace FenmeVex.v310 {
         objService.ClientCertificates.Add(x509cert);
         objService.nfeCabecMsgValue = objcabec; 
         
-        XmlNode xRetorno = objService.nfeRetAutorizacao(XmlAssinado.ChildNodes[1]);
+        XmlNode xRetorno = objService.nfeRetAutorizacao(XmlAssinado.DocumentElement);
         objService.Dispose();
 
         string strRetorno = "<retAutNFe xmlns=\"http://www.portalfiscal.inf.br/nfe\" versao=\"3.10\">" + xRetorno.InnerXml.ToString() + "</retAutNFe>";
@@ -1495,7 +1494,7 @@ namespace FenmeVex.v310 {
         objService.ClientCertificates.Add(x509cert);
         objService.nfeCabecMsgValue = objcabec; 
         
-        XmlNode xRetorno = objService.nfeConsultaNF(XmlAssinado.ChildNodes[1]);
+        XmlNode xRetorno = objService.nfeConsultaNF(XmlAssinado.DocumentElement);
         objService.Dispose();
 
         string strRetorno = xRetorno.InnerXml.ToString();
@@ -1573,7 +1572,7 @@ namespace FenmeVex.v310 {
         objService.ClientCertificates.Add(x509cert);
         objService.nfeCabecMsgValue = objcabec; 
         
-        XmlNode xRetorno = objService.nfeInutilizacaoNF(XmlAssinado.ChildNodes[1]);
+        XmlNode xRetorno = objService.nfeInutilizacaoNF(XmlAssinado.DocumentElement);
         objService.Dispose();
         string strRetorno = xRetorno.InnerXml.ToString();
 
@@ -1650,7 +1649,7 @@ namespace FenmeVex.v310 {
         objService.ClientCertificates.Add(x509cert);
         objService.nfeCabecMsgValue = objcabec; 
         
-        XmlNode xRetorno = objService.nfeConsultaNF(XmlAssinado.ChildNodes[1]);
+        XmlNode xRetorno = objService.nfeConsultaNF(XmlAssinado.DocumentElement);
         objService.Dispose();
 
         string strRetorno = xRetorno.InnerXml.ToString();
@@ -1728,7 +1727,7 @@ namespace FenmeVex.v310 {
         objService.ClientCertificates.Add(x509cert);
         objService.nfeCabecMsgValue = objcabec; 
         
-        XmlNode xRetorno = objService.nfeInutilizacaoNF(XmlAssinado.ChildNodes[1]);
+        XmlNode xRetorno = objService.nfeInutilizacaoNF(XmlAssinado.DocumentElement);
         objService.Dispose();
         string strRetorno = xRetorno.InnerXml.ToString();
 

@@ -296,7 +296,7 @@ namespace FenmeVex.v400.Esquema
                        "<serie>" + xSerie.ToString() + "</serie>" +
                        "<nNFIni>" + xNInicial.ToString() + "</nNFIni>" +
                        "<nNFFin>" + xNFinal.ToString() + "</nNFFin>" +
-                       "<xJust>" + xJustificativa.ToString() + "</xJust>" +
+                       "<xJust>" + System.Security.SecurityElement.Escape(xJustificativa.ToString()) + "</xJust>" +
                        "</infInut></inutNFe>";
                 return lId;
             }
@@ -366,7 +366,7 @@ namespace FenmeVex.v400.Esquema
                 lSbConteudo.Append("<detEvento versao='1.00'>");
                 lSbConteudo.Append("<descEvento>Cancelamento</descEvento>");
                 lSbConteudo.Append("<nProt>" + xnProtAutorizacao + "</nProt>");
-                lSbConteudo.Append("<xJust>" + xJust + "</xJust>");
+                lSbConteudo.Append("<xJust>" + System.Security.SecurityElement.Escape(xJust) + "</xJust>");
                 lSbConteudo.Append("</detEvento>");
                 lSbConteudo.Append("</infEvento>");
                 lSbConteudo.Append("</evento>");
@@ -441,7 +441,7 @@ namespace FenmeVex.v400.Esquema
                 // element.
                 if (!String.IsNullOrEmpty(xJust))
                 {
-                    lSbConteudo.Append("<xJust>" + xJust + "</xJust>");
+                    lSbConteudo.Append("<xJust>" + System.Security.SecurityElement.Escape(xJust) + "</xJust>");
                 }
                 lSbConteudo.Append("</detEvento>");
                 lSbConteudo.Append("</infEvento>");
@@ -508,7 +508,7 @@ namespace FenmeVex.v400.Esquema
                 lSbConteudo.Append("<verEvento>1.00</verEvento>");
                 lSbConteudo.Append("<detEvento versao='1.00'>");
                 lSbConteudo.Append("<descEvento>Carta de Correcao</descEvento>");
-                lSbConteudo.Append("<xCorrecao>" + xCorrecao + "</xCorrecao>");
+                lSbConteudo.Append("<xCorrecao>" + System.Security.SecurityElement.Escape(xCorrecao) + "</xCorrecao>");
                 lSbConteudo.Append("<xCondUso>" + RetCondUso() + "</xCondUso>");
                 lSbConteudo.Append("</detEvento>");
                 lSbConteudo.Append("</infEvento>");
@@ -770,7 +770,7 @@ namespace FenmeVex.v400.Esquema
         /// <returns>Das Tags Possíveis somente irá retornar a que pode ser Assinada</returns>
         internal static string Ret_TagAssinatura(TpProcesso xTpProcesso)
         {
-            // Only NFe authorisation, voiding and the two events are signed. For any other process
+            // Only NFe authorisation, voiding and the three events are signed. For any other process
             // an empty tag is returned, and callers take that to mean no signing.
             switch (xTpProcesso)
             {
@@ -780,6 +780,7 @@ namespace FenmeVex.v400.Esquema
                     return "infInut";
                 case TpProcesso.Cancelamento:
                 case TpProcesso.CCe:
+                case TpProcesso.Manifesto:
                     return "infEvento";
                 default:
                     return "";
@@ -794,8 +795,8 @@ namespace FenmeVex.v400.Esquema
         /// <returns>Erro ou caso informado retorna o tipo que irá ser analisado para geração do xml</returns>
         internal static ValidaXml.tpValida Ret_SchemaValidacao(TpProcesso xTpProcesso)
         {
-            // Any process not listed, including ConsultaCadastro and Manifesto, falls back to
-            // batch-schema validation.
+            // Any process not listed, including ConsultaCadastro, falls back to batch-schema
+            // validation.
             switch (xTpProcesso)
             {
                 case TpProcesso.Autorizacao:
@@ -812,6 +813,8 @@ namespace FenmeVex.v400.Esquema
                     return ValidaXml.tpValida.EventoCCe;
                 case TpProcesso.ConsultaStatus:
                     return ValidaXml.tpValida.ConsultaStatus;
+                case TpProcesso.Manifesto:
+                    return ValidaXml.tpValida.Manifestacao;
                 default:
                     return ValidaXml.tpValida.Lote;
             }
@@ -926,15 +929,16 @@ namespace FenmeVex.v400.Esquema
                         switch (xTpProcesso)
                         {
                             case TpProcesso.Cancelamento:
-                                // Only cancellation and correction-letter events are wrapped in
-                                // envEvento. Other processes are validated exactly as built.
+                                // Only cancellation, correction-letter and manifestation events are
+                                // wrapped in envEvento. Other processes are validated exactly as built.
                                 lRetorna = FuncXml.xmlLoteEvento(lRetorna);
                                 Log.SalvarLogDia("Processo", "TpProcesso: Cancelamento");
                                 Log.SalvarLogDia("Processo", "XML lote evento: " + lRetorna);
                                 break;
                             case TpProcesso.CCe:
+                            case TpProcesso.Manifesto:
                                 lRetorna = FuncXml.xmlLoteEvento(lRetorna);
-                                Log.SalvarLogDia("Processo", "TpProcesso: CCE");
+                                Log.SalvarLogDia("Processo", "TpProcesso: " + xTpProcesso);
                                 Log.SalvarLogDia("Processo", "XML lote evento: " + lRetorna);
                                 break;
                             default:
@@ -1039,6 +1043,7 @@ namespace FenmeVex.v400.Esquema
                             lRetorna = FuncXml.xmlLoteEvento(lRetorna);
                             break;
                         case TpProcesso.CCe:
+                        case TpProcesso.Manifesto:
                             lRetorna = FuncXml.xmlLoteEvento(lRetorna);
                             break;
                     }

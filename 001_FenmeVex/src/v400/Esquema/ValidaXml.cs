@@ -94,7 +94,11 @@ namespace FenmeVex.v400.Esquema
             /// <summary>
             /// Consulta Status de Serviço
             /// </summary>
-            ConsultaStatus = 12
+            ConsultaStatus = 12,
+            /// <summary>
+            /// Evento de Manifestação do Destinatário
+            /// </summary>
+            Manifestacao = 13
         }
 
 
@@ -186,6 +190,29 @@ namespace FenmeVex.v400.Esquema
                         AddXmlSchemaSet(nomeEsquema + "procNFe_v4.00.xsd", schemaSet);
                         AddXmlSchemaSet(nomeEsquema + "leiauteNFe_v4.00.xsd", schemaSet);
                         break;
+                    case tpValida.ConsultaStatus:
+                        AddXmlSchemaSet(nomeEsquema + "DFeTiposBasicos_v1.00.xsd", schemaSet);
+                        AddXmlSchemaSet(nomeEsquema + "tiposBasico_v4.00.xsd", schemaSet);
+                        AddXmlSchemaSet(nomeEsquema + "consStatServ_v4.00.xsd", schemaSet);
+                        AddXmlSchemaSet(nomeEsquema + "leiauteConsStatServ_v4.00.xsd", schemaSet);
+                        break;
+                    case tpValida.ProcInutilizacao:
+                        AddXmlSchemaSet(nomeEsquema + "DFeTiposBasicos_v1.00.xsd", schemaSet);
+                        AddXmlSchemaSet(nomeEsquema + "tiposBasico_v4.00.xsd", schemaSet);
+                        AddXmlSchemaSet(nomeEsquema + "procInutNFe_v4.00.xsd", schemaSet);
+                        AddXmlSchemaSet(nomeEsquema + "leiauteInutNFe_v4.00.xsd", schemaSet);
+                        break;
+                    case tpValida.ProcCce:
+                        AddXmlSchemaSet(nomeEsquema + "tiposBasicoCCe_v1.03.xsd", schemaSet);
+                        AddXmlSchemaSet(nomeEsquema + "procCCeNFe_v1.00.xsd", schemaSet);
+                        AddXmlSchemaSet(nomeEsquema + "leiauteCCe_v1.00.xsd", schemaSet);
+                        AddXmlSchemaSet(nomeEsquema + "e110110_v1.00.xsd", schemaSet);
+                        break;
+                    case tpValida.Manifestacao:
+                        AddXmlSchemaSet(nomeEsquema + "tiposBasico_v1.03.xsd", schemaSet);
+                        AddXmlSchemaSet(nomeEsquema + "envConfRecebto_v1.00.xsd", schemaSet);
+                        AddXmlSchemaSet(nomeEsquema + "leiauteConfRecebto_v1.00.xsd", schemaSet);
+                        break;
                     // NSU and key distribution requests share one schema pair; the document root
                     // decides which form applies.
                     case tpValida.MDFeNSU:
@@ -195,8 +222,6 @@ namespace FenmeVex.v400.Esquema
                         break;
                 }
 
-                // tpValida values with no case (Recibo is handled, but ConsultaStatus, ProcCce and
-                // ProcInutilizacao are not) return a set holding only the signature schema.
                 return schemaSet;
 
             }

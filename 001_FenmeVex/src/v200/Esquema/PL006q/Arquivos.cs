@@ -92,9 +92,7 @@ namespace FenmeVex.v200.Esquema.PL006q
                 sb.Append("<verEvento>1.00</verEvento>");
                 sb.Append("<detEvento versao='1.00'>");
                 sb.Append("<descEvento>Carta de Correcao</descEvento>");
-                // Text is inserted without XML escaping, so a '<' or '&' in the correction breaks
-                // the document.
-                sb.Append("<xCorrecao>" + xCorrecao + "</xCorrecao>");
+                sb.Append("<xCorrecao>" + System.Security.SecurityElement.Escape(xCorrecao) + "</xCorrecao>");
                 // xCondUso is always the fixed text from xRetCondUso; the xCondUso parameter is
                 // not read.
                 sb.Append("<xCondUso>" + xRetCondUso() + "</xCondUso>");
@@ -150,8 +148,7 @@ namespace FenmeVex.v200.Esquema.PL006q
                 sb.Append("<detEvento versao='1.00'>");
                 sb.Append("<descEvento>Cancelamento</descEvento>");
                 sb.Append("<nProt>" + xnProtAutorizacao + "</nProt>");
-                // Justification is inserted without XML escaping.
-                sb.Append("<xJust>" + xJust + "</xJust>");
+                sb.Append("<xJust>" + System.Security.SecurityElement.Escape(xJust) + "</xJust>");
                 sb.Append("</detEvento>");
                 sb.Append("</infEvento>");
                 sb.Append("</evento>");

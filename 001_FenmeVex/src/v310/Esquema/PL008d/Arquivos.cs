@@ -408,15 +408,12 @@ namespace FenmeVex.v310.Esquema.PL008d
                             if (dadosLinha.Length > 4) { classeDet.Det_vBC = Converte.CDecimal(dadosLinha[4].Replace(".", ","), 2); }
                             if (dadosLinha.Length > 5) { classeDet.Det_pICMS = Converte.CDecimal(dadosLinha[5].Replace(".", ","), 4); }
                             if (dadosLinha.Length > 6) { classeDet.Det_vICMS = Converte.CDecimal(dadosLinha[6].Replace(".", ","), 2); }
-                            // Field 7 overwrites the CST read from field 2, so the later value
-                            // wins.
-                            if (dadosLinha.Length > 7) { classeDet.Det_CST = Converte.CInt(dadosLinha[7]); }
-                            if (dadosLinha.Length > 8) { classeDet.Det_modBCST = Converte.CInt(dadosLinha[8]); }
-                            if (dadosLinha.Length > 9) { classeDet.Det_pMVAST = Converte.CDecimal(dadosLinha[9].Replace(".", ","), 4); }
-                            if (dadosLinha.Length > 10) { classeDet.Det_pRedBCST = Converte.CDecimal(dadosLinha[10].Replace(".", ","), 4); }
-                            if (dadosLinha.Length > 11) { classeDet.Det_vBCST = Converte.CDecimal(dadosLinha[11].Replace(".", ","), 2); }
-                            if (dadosLinha.Length > 12) { classeDet.Det_pICMSST = Converte.CDecimal(dadosLinha[12].Replace(".", ","), 4); }
-                            if (dadosLinha.Length > 13) { classeDet.Det_vICMSST = Converte.CDecimal(dadosLinha[13].Replace(".", ","), 2); }
+                            if (dadosLinha.Length > 7) { classeDet.Det_modBCST = Converte.CInt(dadosLinha[7]); }
+                            if (dadosLinha.Length > 8) { classeDet.Det_pMVAST = Converte.CDecimal(dadosLinha[8].Replace(".", ","), 4); }
+                            if (dadosLinha.Length > 9) { classeDet.Det_pRedBCST = Converte.CDecimal(dadosLinha[9].Replace(".", ","), 4); }
+                            if (dadosLinha.Length > 10) { classeDet.Det_vBCST = Converte.CDecimal(dadosLinha[10].Replace(".", ","), 2); }
+                            if (dadosLinha.Length > 11) { classeDet.Det_pICMSST = Converte.CDecimal(dadosLinha[11].Replace(".", ","), 4); }
+                            if (dadosLinha.Length > 12) { classeDet.Det_vICMSST = Converte.CDecimal(dadosLinha[12].Replace(".", ","), 2); }
                             break;
                         case "N04": // Normal
                             if (dadosLinha.Length > 1) { classeDet.Det_orig = Converte.CInt(dadosLinha[1]); }

@@ -256,7 +256,7 @@ namespace FenmeVex.v310.Esquema.PL008d
             public DateTime? Ide_dhCont
             {
                 get { return ide_dhcont; }
-                set { ide_dhcont = Converte.CDate(value); }
+                set { ide_dhcont = value; }
             }
 
             public string Ide_xJust
@@ -743,10 +743,9 @@ namespace FenmeVex.v310.Esquema.PL008d
             public string Emit_fone
             {
                 get { return Converte.CString(emit_fone, 14); }
-                // The 14-character cut happens before the formatting characters are removed. For
-                // example, "(11) 5555-1234" is exactly 14 characters and becomes "1155551234",
-                // while longer masked numbers lose their trailing digits.
-                set { emit_fone = Converte.CString(value, 14).Replace("(", "").Replace(")", "").Replace("xx", "").Replace(" ", "").Replace("Ramal:", "").Replace("-", ""); }
+                // The formatting characters are removed before the getter's 14-character cut, so
+                // "(011) 91234-5678" keeps every digit and becomes "011912345678".
+                set { emit_fone = Converte.CString(value).Replace("(", "").Replace(")", "").Replace("xx", "").Replace(" ", "").Replace("Ramal:", "").Replace("-", ""); }
             }
 
             public string Emit_IE
@@ -1025,7 +1024,7 @@ namespace FenmeVex.v310.Esquema.PL008d
                 get { return (Converte.CString(dest_fone, 14)); }
                 // The 14-character cut comes before the formatting characters are removed, as for
                 // the issuer phone.
-                set { dest_fone = Convert.ToString(Converte.CString(value, 14)).Replace("(", "").Replace(")", "").Replace("xx", "").Replace(" ", "").Replace("Ramal:", "").Replace("-", ""); }
+                set { dest_fone = Convert.ToString(Converte.CString(value)).Replace("(", "").Replace(")", "").Replace("xx", "").Replace(" ", "").Replace("Ramal:", "").Replace("-", ""); }
             }
 
             public int Dest_indIEDest
@@ -1835,8 +1834,8 @@ namespace FenmeVex.v310.Esquema.PL008d
 
             public decimal Det_pICMSST
             {
-                get { return Converte.CDecimal(det_picmsst, 2); }
-                set { det_picmsst = Converte.CDecimal(value, 2); }
+                get { return Converte.CDecimal(det_picmsst, 4); }
+                set { det_picmsst = Converte.CDecimal(value, 4); }
             }
 
             public decimal Det_vICMSST
@@ -2357,8 +2356,8 @@ namespace FenmeVex.v310.Esquema.PL008d
                              Det_vICMSOp.ToString("0.00").Replace(",", "."),
                              Det_pDif.ToString("0.0000").Replace(",", "."),
                              Det_vICMSDif.ToString("0.00").Replace(",", "."),
-                             Det_modBCST.ToString("0.00").Replace(",", "."),
-                             Converte.CStringDecimal(Det_pMVAST,2).Replace(",", "."),
+                             Det_modBCST.ToString(),
+                             Converte.CStringDecimal(Det_pMVAST,4).Replace(",", "."),
                              Converte.CStringDecimal(Det_pRedBCST,4).Replace(",", "."),
                              Det_vBCST.ToString("0.00").Replace(",", "."),
                              Det_pICMSST.ToString("0.0000").Replace(",", "."),
@@ -2386,7 +2385,7 @@ namespace FenmeVex.v310.Esquema.PL008d
                              Det_Ipi_cEnq,
                              Det_Ipi_CST,
                              Converte.CDecimal(Det_Ipi_vBC, 2).ToString("F2").Replace(",", "."),
-                             Converte.CDecimal(Det_Ipi_pIPI, 2).ToString("F2").Replace(",", "."),
+                             Converte.CDecimal(Det_Ipi_pIPI, 4).ToString("F4").Replace(",", "."),
                              Converte.CDecimal(Det_Ipi_qUnid, 4).ToString("F4").Replace(",", "."),
                              Converte.CDecimal(Det_Ipi_vUnid, 4).ToString("F4").Replace(",", "."),
                              Converte.CDecimal(Det_Ipi_vIPI, 2).ToString("F2").Replace(",", "."),
@@ -2961,7 +2960,7 @@ namespace FenmeVex.v310.Esquema.PL008d
                              Converte.CStringDecimal(Total_Issqn_vISS, 2).Replace(",", "."),
                              Converte.CStringDecimal(Total_Issqn_vPIS, 2).Replace(",", "."),
                              Converte.CStringDecimal(Total_Issqn_vCOFINS, 2).Replace(",", "."),
-                             Converte.CStringDate(Total_Issqn_dCompet, Converte.TipoData.TD_AAAAMMDD, ""),
+                             Converte.CStringDate(Total_Issqn_dCompet, Converte.TipoData.TD_AAAAMMDD, "-"),
                              Converte.CStringDecimal(Total_Issqn_vDeducao, 2).Replace(",", "."),
                              Converte.CStringDecimal(Total_Issqn_vOutro, 2).Replace(",", "."),
                              Converte.CStringDecimal(Total_Issqn_vDescIncond, 2).Replace(",", "."),

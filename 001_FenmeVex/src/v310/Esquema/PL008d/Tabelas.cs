@@ -860,7 +860,7 @@ namespace FenmeVex.v310.Esquema.PL008d
                 {
                     xDIRetorno.Append("<DI>");
 
-                    xDIRetorno.Append("<nDI>" + Converte.CString(dr["di_ndi"], 3) + "</nDI>");
+                    xDIRetorno.Append("<nDI>" + Converte.CString(dr["di_ndi"], 12) + "</nDI>");
                     xDIRetorno.Append("<dDI>" + Converte.CString(dr["di_ddi"], 30) + "</dDI>");
                     xDIRetorno.Append("<xLocDesemb>" + Converte.CString(dr["di_xlocdesemb"], 60) + "</xLocDesemb>");
                     xDIRetorno.Append("<UFDesemb>" + Converte.CString(dr["di_ufdesemb"], 2) + "</UFDesemb>");
@@ -1401,13 +1401,13 @@ namespace FenmeVex.v310.Esquema.PL008d
                     xDetRetorno.Append("<cProdANP>" + Converte.CString(dr["det_cprodanp"], 9) + "</cProdANP>");
 
                     if (Converte.CDecimal(dr["det_pmixgn"], 4) > 0)
-                        xDetRetorno.Append("<pMixGN>" + Converte.CDecimal(dr["det_pmixgn"], 4).ToString() + "</pMixGN>");
+                        xDetRetorno.Append("<pMixGN>" + Converte.CDecimal(dr["det_pmixgn"], 4).ToString().Replace(",", ".") + "</pMixGN>");
 
                     if (!string.IsNullOrEmpty(Converte.CString(dr["det_codif"])))
                         xDetRetorno.Append("<CODIF>" + Converte.CString(dr["det_codif"], 9) + "</CODIF>");
 
                     if (Converte.CDecimal(dr["det_qtemp"], 2) > 0)
-                        xDetRetorno.Append("<qTemp>" + Converte.CDecimal(dr["det_qtemp"], 4).ToString() + "</qTemp>");
+                        xDetRetorno.Append("<qTemp>" + Converte.CDecimal(dr["det_qtemp"], 4).ToString().Replace(",", ".") + "</qTemp>");
 
                     xDetRetorno.Append("<UFCons>" + Converte.CString(dr["det_ufcons"], 2) + "</UFCons>");
                     xDetRetorno.Append("</comb>");

@@ -368,9 +368,7 @@ namespace FenmeVex.v400.Esquema.PL009v
 				}
 				set
 				{
-					// The setter always stores a non-null DateTime?, so the null check in GerarIde
-					// becomes true after any assignment.
-					this.ide_dhcont = new DateTime?(Converte.CDate(value, false));
+					this.ide_dhcont = value;
 				}
 			}
 
@@ -470,9 +468,6 @@ namespace FenmeVex.v400.Esquema.PL009v
 					{
 						text = Converte.CStringDateGmt(Converte.CDate(this.Ide_dhSaiEnt, false), "-", this.ide_gmt);
 					}
-					// Once Ide_dhCont has been assigned, its value is never null, because the
-					// setter wraps whatever CDate returns. Any assignment, even null, therefore
-					// produces a contingency date here.
 					if (this.Ide_dhCont != null)
 					{
 						text2 = Converte.CStringDateGmt(Converte.CDate(this.Ide_dhCont, false), "-", this.ide_gmt);
@@ -1038,10 +1033,7 @@ namespace FenmeVex.v400.Esquema.PL009v
 				}
 				set
 				{
-					// The value is cut to 14 characters before the separators are removed, so a
-					// long formatted number loses its tail. For example, "(011) 91234-5678" is cut
-					// to "(011) 91234-56" and stored as "0119123456".
-					this.emit_fone = Converte.CString(value, 14).Replace("(", "").Replace(")", "").Replace("xx", "").Replace(" ", "").Replace("Ramal:", "").Replace("-", "");
+					this.emit_fone = Converte.CString(value).Replace("(", "").Replace(")", "").Replace("xx", "").Replace(" ", "").Replace("Ramal:", "").Replace("-", "");
 				}
 			}
 
@@ -1450,7 +1442,7 @@ namespace FenmeVex.v400.Esquema.PL009v
 				}
 				set
 				{
-					this.dest_fone = Converte.CString(value, 14).Replace("(", "").Replace(")", "").Replace("xx", "").Replace(" ", "").Replace("Ramal:", "").Replace("-", "");
+					this.dest_fone = Converte.CString(value).Replace("(", "").Replace(")", "").Replace("xx", "").Replace(" ", "").Replace("Ramal:", "").Replace("-", "");
 				}
 			}
 
@@ -2646,11 +2638,11 @@ namespace FenmeVex.v400.Esquema.PL009v
 			{
 				get
 				{
-					return Converte.CDecimal(this.det_picmsst, 2);
+					return Converte.CDecimal(this.det_picmsst, 4);
 				}
 				set
 				{
-					this.det_picmsst = Converte.CDecimal(value, 2);
+					this.det_picmsst = Converte.CDecimal(value, 4);
 				}
 			}
 
@@ -4111,8 +4103,8 @@ namespace FenmeVex.v400.Esquema.PL009v
 						this.Det_vICMSOp.ToString("0.00").Replace(",", "."),
 						this.Det_pDif.ToString("0.0000").Replace(",", "."),
 						this.Det_vICMSDif.ToString("0.00").Replace(",", "."),
-						this.Det_modBCST.ToString("0.00").Replace(",", "."),
-						Converte.CStringDecimal(this.Det_pMVAST, 2).Replace(",", "."),
+						this.Det_modBCST.ToString(),
+						Converte.CStringDecimal(this.Det_pMVAST, 4).Replace(",", "."),
 						Converte.CStringDecimal(this.Det_pRedBCST, 4).Replace(",", "."),
 						this.Det_vBCST.ToString("0.00").Replace(",", "."),
 						this.Det_pICMSST.ToString("0.0000").Replace(",", "."),
@@ -4155,7 +4147,7 @@ namespace FenmeVex.v400.Esquema.PL009v
 						this.Det_Ipi_cEnq,
 						this.Det_Ipi_CST,
 						Converte.CDecimal(this.Det_Ipi_vBC, 2).ToString("F2").Replace(",", "."),
-						Converte.CDecimal(this.Det_Ipi_pIPI, 2).ToString("F2").Replace(",", "."),
+						Converte.CDecimal(this.Det_Ipi_pIPI, 4).ToString("F4").Replace(",", "."),
 						Converte.CDecimal(this.Det_Ipi_qUnid, 4).ToString("F4").Replace(",", "."),
 						Converte.CDecimal(this.Det_Ipi_vUnid, 4).ToString("F4").Replace(",", "."),
 						Converte.CDecimal(this.Det_Ipi_vIPI, 2).ToString("F2").Replace(",", "."),
@@ -5074,7 +5066,7 @@ namespace FenmeVex.v400.Esquema.PL009v
 						Converte.CStringDecimal(this.Total_Issqn_vISS, 2).Replace(",", "."),
 						Converte.CStringDecimal(this.Total_Issqn_vPIS, 2).Replace(",", "."),
 						Converte.CStringDecimal(this.Total_Issqn_vCOFINS, 2).Replace(",", "."),
-						Converte.CStringDate(this.Total_Issqn_dCompet, Converte.TipoData.Iso, ""),
+						Converte.CStringDate(this.Total_Issqn_dCompet, Converte.TipoData.Iso, "-"),
 						Converte.CStringDecimal(this.Total_Issqn_vDeducao, 2).Replace(",", "."),
 						Converte.CStringDecimal(this.Total_Issqn_vOutro, 2).Replace(",", "."),
 						Converte.CStringDecimal(this.Total_Issqn_vDescIncond, 2).Replace(",", "."),

@@ -479,7 +479,7 @@ namespace FenmeVex.v400.Esquema.PL009v
             if (Zenlenex_Framework.Util.Converte.CDecimal(dr["det_vfcpstret"], 2) > 0) { sb.Append("<vFCPSTRet>" + Zenlenex_Framework.Util.Converte.CString(dr["det_vfcpstret"], 30) + "</vFCPSTRet>"); }
 
             sb.Append("<vBCSTDest>" + Zenlenex_Framework.Util.Converte.CString(dr["det_vbcstdest"], 30) + "</vBCSTDest>");
-            sb.Append("<vICMSSTDest>" + Zenlenex_Framework.Util.Converte.CString(dr["det_vicmsstret"], 30) + "</vICMSSTDest>");
+            sb.Append("<vICMSSTDest>" + Zenlenex_Framework.Util.Converte.CString(dr["det_vicmsstdest"], 30) + "</vICMSSTDest>");
 
             if (Zenlenex_Framework.Util.Converte.CDecimal(dr["det_predbcefet"], 2) > 0) { sb.Append("<pRedBCEfet>" + Zenlenex_Framework.Util.Converte.CString(dr["det_predbcefet"], 30) + "</pRedBCEfet>"); }
             if (Zenlenex_Framework.Util.Converte.CDecimal(dr["det_vBCEfet"], 2) > 0) { sb.Append("<vBCEfet>" + Zenlenex_Framework.Util.Converte.CString(dr["det_vBCEfet"], 30) + "</vBCEfet>"); }
@@ -979,7 +979,7 @@ namespace FenmeVex.v400.Esquema.PL009v
                 { sb.Append("<cMun>" + Zenlenex_Framework.Util.Converte.CString(dr["det_issqn_cmun"], 30) + "</cMun>"); }
                 if (Zenlenex_Framework.Util.Converte.CInt(dr["det_issqn_cpais"]) > 0)
                 { sb.Append("<cPais>" + Zenlenex_Framework.Util.Converte.CString(dr["det_issqn_cpais"], 30) + "</cPais>"); }
-                if (Zenlenex_Framework.Util.Converte.CString(dr[""], 20).Length > 0)
+                if (Zenlenex_Framework.Util.Converte.CString(dr["det_issqn_nprocesso"], 20).Length > 0)
                 { sb.Append("<nProcesso>" + Zenlenex_Framework.Util.Converte.CString(dr["det_issqn_nprocesso"], 30) + "</nProcesso>"); }
 
                 sb.Append("<indIncentivo>" + Zenlenex_Framework.Util.Converte.CString(dr["det_issqn_indincentivo"], 30) + "</indIncentivo>");
@@ -1036,7 +1036,7 @@ namespace FenmeVex.v400.Esquema.PL009v
                 if (xId_Prod == Zenlenex_Framework.Util.Converte.CGuidEmpty(dr["di_idprod"]))
                 {
                     sb.Append("<DI>");
-                    sb.Append("<nDI>" + Zenlenex_Framework.Util.Converte.CString(dr["di_ndi"], 3) + "</nDI>");
+                    sb.Append("<nDI>" + Zenlenex_Framework.Util.Converte.CString(dr["di_ndi"], 12) + "</nDI>");
                     sb.Append("<dDI>" + Zenlenex_Framework.Util.Converte.CString(dr["di_ddi"], 30) + "</dDI>");
                     sb.Append("<xLocDesemb>" + EscapaXml(Zenlenex_Framework.Util.Converte.CString(dr["di_xlocdesemb"], 60)) + "</xLocDesemb>");
                     sb.Append("<UFDesemb>" + Zenlenex_Framework.Util.Converte.CString(dr["di_ufdesemb"], 2) + "</UFDesemb>");
@@ -1600,6 +1600,9 @@ namespace FenmeVex.v400.Esquema.PL009v
                 if (Zenlenex_Framework.Util.Converte.CString(dr["det_nfci"], 36).Length > 0)
                 { sb.Append("<nFCI>" + Zenlenex_Framework.Util.Converte.CString(dr["det_nfci"], 36) + "</nFCI>"); }
 
+                //se rastro
+                sb.Append(RetornaRastro(xTabRastro, Zenlenex_Framework.Util.Converte.CString(dr["det_idprod"])));
+
                 //SE COMBUSTIVEL
                 if (Zenlenex_Framework.Util.Converte.CString(dr["det_comb_cprodanp"], 9).Length == 9)
                 {
@@ -1627,7 +1630,7 @@ namespace FenmeVex.v400.Esquema.PL009v
                     { sb.Append("<CODIF>" + Zenlenex_Framework.Util.Converte.CString(dr["det_comb_codif"], 9) + "</CODIF>"); }
 
                     if (Zenlenex_Framework.Util.Converte.CDecimal(dr["det_comb_qtemp"], 2) > 0)
-                    { sb.Append("<qTemp>" + Zenlenex_Framework.Util.Converte.CDecimal(dr["det_comb_qtemp"], 4).ToString() + "</qTemp>"); }
+                    { sb.Append("<qTemp>" + Zenlenex_Framework.Util.Converte.CDecimal(dr["det_comb_qtemp"], 4).ToString().Replace(",", ".") + "</qTemp>"); }
 
                     sb.Append("<UFCons>" + Zenlenex_Framework.Util.Converte.CString(dr["det_comb_ufcons"], 2) + "</UFCons>");
 
@@ -1635,7 +1638,7 @@ namespace FenmeVex.v400.Esquema.PL009v
                     if (Zenlenex_Framework.Util.Converte.CDecimal(dr["det_comb_vcide"], 2) > 0)
                     {
                         sb.Append("<CIDE>");
-                        sb.Append("<qBCProd>" + Zenlenex_Framework.Util.Converte.CString(dr["det_comb_vcide"]) + "</qBCProd>");
+                        sb.Append("<qBCProd>" + Zenlenex_Framework.Util.Converte.CString(dr["det_comb_qbcprod"]) + "</qBCProd>");
                         sb.Append("<vAliqProd >" + Zenlenex_Framework.Util.Converte.CString(dr["det_comb_valiqprod"]) + "</vAliqProd >");
                         sb.Append("<vCIDE>" + Zenlenex_Framework.Util.Converte.CString(dr["det_comb_vcide"]) + "</vCIDE>");
                         sb.Append("</CIDE>");
@@ -1643,9 +1646,6 @@ namespace FenmeVex.v400.Esquema.PL009v
 
                     sb.Append("</comb>");
                 }
-
-                //se rastro
-                sb.Append(RetornaRastro(xTabRastro, Zenlenex_Framework.Util.Converte.CString(dr["det_idprod"])));
 
                 sb.Append("</prod>");
                 sb.Append("<imposto>");
@@ -1692,12 +1692,12 @@ namespace FenmeVex.v400.Esquema.PL009v
                 // empty string when its CST is empty.
                 sb.Append(Tabelas.RetornaPis(Zenlenex_Framework.Util.Converte.CString(dr["det_pis_cst"], 2), dr));
                 sb.Append(Tabelas.RetornaCofins(Zenlenex_Framework.Util.Converte.CString(dr["det_cofins_cst"], 2), dr));
-                sb.Append(Tabelas.RetornaImpostoDevol(dr));
                 // The block that is actually used for ICMSUFDest. It emits nothing unless the
                 // destination base and at least one destination value are above zero.
                 sb.Append(Tabelas.RetornaDetIcmsUFDest(dr));
 
                 sb.Append("</imposto>");
+                sb.Append(Tabelas.RetornaImpostoDevol(dr));
 
                 //INFORMAÇÕES ADICIONAIS, OPCIONAIS
                 if (!String.IsNullOrEmpty(Zenlenex_Framework.Util.Converte.CString(dr["det_infadprod"], 500)))
@@ -2045,8 +2045,8 @@ namespace FenmeVex.v400.Esquema.PL009v
 
         #region [ RetornaPagCard ]
         /// <summary>
-        /// Each payment row becomes its own pag with a single detPag. Card rows are attached by
-        /// pag_idpag, and vTroco is written only when positive.
+        /// All payment rows go in one pag, a detPag each. Card rows are attached by pag_idpag, and
+        /// the rows' vTroco sum is written after the detPag only when positive.
         /// </summary>
         public static string RetornaPagCard(DataTable xTabPag, DataTable xTabCard)
         {
@@ -2058,10 +2058,11 @@ namespace FenmeVex.v400.Esquema.PL009v
             //iniciando variavel
             StringBuilder sb = new StringBuilder();
 
+            decimal lTroco = 0;
+            sb.Append("<pag>");
             //PERCORRENDO A TABELA PRINCIPAL
             foreach (DataRow dr in xTabPag.Rows)
             {
-                sb.Append("<pag>");
                 sb.Append("<detPag>");
                 sb.Append("<tPag>" + Zenlenex_Framework.Util.Converte.CString(dr["pag_tpag"]) + "</tPag>");
 
@@ -2093,11 +2094,12 @@ namespace FenmeVex.v400.Esquema.PL009v
                 }
 
                 sb.Append("</detPag>");
-                //TROCO, SE NÃO FOR 0
-                if (Zenlenex_Framework.Util.Converte.CDecimal(dr["pag_vtroco"], 2) > 0)
-                { sb.Append("<vTroco>" + Zenlenex_Framework.Util.Converte.CString(dr["pag_vtroco"]) + "</vTroco>"); }
-                sb.Append("</pag>");
+                lTroco += Zenlenex_Framework.Util.Converte.CDecimal(dr["pag_vtroco"], 2);
             }
+            //TROCO, SE NÃO FOR 0
+            if (lTroco > 0)
+            { sb.Append("<vTroco>" + lTroco.ToString("0.00").Replace(",", ".") + "</vTroco>"); }
+            sb.Append("</pag>");
             return sb.ToString();
         }
         #endregion
