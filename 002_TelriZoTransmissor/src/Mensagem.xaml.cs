@@ -85,6 +85,9 @@ namespace TelriZo.Transmissor
             }
             else
             {
+                // Width and margin as in Mensagem.xaml, in case a Vazio message zeroed them.
+                ImgMensagem.Width = 48;
+                ImgMensagem.Margin = new Thickness(0, 0, 10, 0);
                 Transmissor.Code.Configuracoes.Cor_Transmissor.ImagePrimaria_Loaded(ImgMensagem, null);
             }
 

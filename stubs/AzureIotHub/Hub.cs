@@ -22,7 +22,7 @@ namespace Microsoft.Azure.Devices
         /// </summary>
         public static void Enviar(string xIdDispositivo, string xTexto)
         {
-            Fila(xIdDispositivo).Add(Encoding.ASCII.GetBytes(xTexto));
+            Fila(xIdDispositivo).Add(Encoding.UTF8.GetBytes(xTexto));
         }
 
         internal static BlockingCollection<byte[]> Fila(string xIdDispositivo)
@@ -129,7 +129,7 @@ namespace Microsoft.Azure.Devices.Client
         }
     }
 
-    public class DeviceClient
+    public class DeviceClient : IDisposable
     {
         private readonly BlockingCollection<byte[]> fila;
         private Message pendente;
@@ -168,6 +168,16 @@ namespace Microsoft.Azure.Devices.Client
             if (message == pendente)
                 pendente = null;
             return Task.FromResult(0);
+        }
+
+        /// <summary>
+        /// Fecha a conexão; uma mensagem recebida e não completada volta para a fila.
+        /// </summary>
+        public void Dispose()
+        {
+            if (pendente != null)
+                fila.Add(pendente.GetBytes());
+            pendente = null;
         }
     }
 }

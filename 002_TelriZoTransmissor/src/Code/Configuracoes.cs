@@ -28,7 +28,7 @@ namespace TelriZo.Transmissor.Code
 
         /// <summary>
         /// Shared between the hub callback, which adds items, and the queue thread, which removes
-        /// them. The list itself has no locking.
+        /// them. Both lock the list while they touch it.
         /// </summary>
         public static List<RetornoEmissao> EmissaoPendente { get; } = new List<RetornoEmissao>();
 
@@ -211,11 +211,14 @@ namespace TelriZo.Transmissor.Code
                         Log.SalvarLogDia("ProcessaFila", $"Emissao pendente: {EmissaoPendente.Count}");
 
                         //recupera o primeiro da lista
-                        RetornoEmissao e = EmissaoPendente[0];
+                        RetornoEmissao e;
+                        lock (EmissaoPendente)
+                            e = EmissaoPendente[0];
                         Status = TpStatus.Transmitindo;
 
                         //remove o item dos pendentes
-                        EmissaoPendente.Remove(e);
+                        lock (EmissaoPendente)
+                            EmissaoPendente.Remove(e);
 
                         //atualiza a ultima transmissao com uma data + 1 dia ainda indisponivel
                         xUltEmi = DateTime.Now.AddDays(1);
@@ -320,7 +323,8 @@ namespace TelriZo.Transmissor.Code
 
                     //adiciona na lista
                     var retornoEmissao = new RetornoEmissao(msgSplit[0].CGuid(), msgSplit[1].CGuid(), msgSplit[2].CInt(), msgSplit[3].CInt(), msgSplit[4].CInt(), nullD);
-                    EmissaoPendente.Add(retornoEmissao);
+                    lock (EmissaoPendente)
+                        EmissaoPendente.Add(retornoEmissao);
 
                     Log.SalvarLogDia("MensagemRecebida", $"Mensagem recebida com sucesso");
                 }
@@ -503,6 +507,8 @@ namespace TelriZo.Transmissor.Code
                 {
                     string xXml = "";
                     string xArquivoImportacao = "";
+                    WsEnvios ws;
+                    string xIdRetorno;
 
                     try
                     {
@@ -539,12 +545,18 @@ namespace TelriZo.Transmissor.Code
                         {
                             throw new Exception("O arquivo XML da nota gerado pelo arquivo " + xArquivo.Name + " não é válido.");
                         }
+
+                        //executa a inserção do xml na integracao
+                        ws = new WsEnvios();
+                        xIdRetorno = ws.Registro_EnviarArquivoIntegracao(Dominio, IdLoja, 0, 0, Guid.NewGuid(), XElement.Parse(xXml), xTamMaximo: 20);
+                        if (ws.RetNumero == 1)
+                            throw new Exception(ws.RetTexto);
                     }
                     catch (Exception e)
                     {
-                        // A failed file goes to Erros with a .ret file containing code 1 and the
-                        // message. Failures while moving it or logging it are ignored, and the
-                        // loop moves on to the next file.
+                        // A failed file, including one the integration did not take, goes to Erros
+                        // with a .ret file containing code 1 and the message. Failures while moving
+                        // it or logging it are ignored, and the loop moves on to the next file.
                         try
                         {
                             //Move para pasta de erro
@@ -573,15 +585,10 @@ namespace TelriZo.Transmissor.Code
                     if (File.Exists(Path.Combine(LocalTrocaArquivos, "Sucesso", xArquivo.Name)))
                         File.Delete(Path.Combine(LocalTrocaArquivos, "Sucesso", xArquivo.Name));
 
-                    // The file is moved and logged as sent before the upload runs. If the upload
-                    // throws, the exception leaves the polling loop, and the file has already been
-                    // moved.
+                    // Only a file the integration took is moved and logged as sent.
                     xArquivo.MoveTo(Path.Combine(LocalTrocaArquivos, "Sucesso", xArquivo.Name));
                     Log.SalvarLog("Integracao.log", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + "     " + xArquivo.Name + " - Enviado com Sucesso!");
 
-                    //executa a inserção do xml na integracao
-                    var ws = new WsEnvios();
-                    var xIdRetorno = ws.Registro_EnviarArquivoIntegracao(Dominio, IdLoja, 0, 0, Guid.NewGuid(), XElement.Parse(xXml), xTamMaximo: 20);
                     // The .ret line holds the date, the code, the text and the returned id,
                     // separated by semicolons, in the same layout as the error line.
                     Log.SalvarLog(Path.Combine(LocalTrocaArquivos, "Retornos"), xArquivo.Name.Replace(xArquivo.Extension, ".ret"), DateTime.Now.ToString("dd/MM/yyyy HH:mm") + ";" + ws.RetNumero + ";" + ws.RetTexto + ";" + xIdRetorno);
@@ -758,8 +765,9 @@ namespace TelriZo.Transmissor.Code
                 var cnpjAutorizado = xParametros?.Element("retParametros")?.Elements("lojaConfig")?.Where(x => x.Attribute("cod").Value == "120")?.FirstOrDefault()?.Attribute("vConfig")?.Value;
                 var xCertificado = new Certificado().RetornarCertificado(cnpjAutorizado);
                 // When no certificate is found for the authorized document number, this tries the
-                // emitter's certificate, exports it to a temporary PFX file and installs it from
-                // there. Any failure is ignored, and the process continues without it.
+                // emitter's certificate, exports it to a temporary PFX file under a one-off password,
+                // installs it from there and deletes the file. Any failure is ignored, and the
+                // process continues without it.
                 if (xCertificado == null)
                 {
                     try
@@ -768,8 +776,16 @@ namespace TelriZo.Transmissor.Code
                         if (xCertTemp != null)
                         {
                             var pathTemp = Path.Combine(Path.GetTempPath(), $"{Guid.NewGuid()}.pfx");
-                            File.WriteAllBytes(pathTemp, xCertTemp.Export(X509ContentType.Pfx, "CHANGE_ME"));
-                            new Certificado().InstalarCertificado(pathTemp, "CHANGE_ME");
+                            var senhaTemp = Guid.NewGuid().ToString("N");
+                            try
+                            {
+                                File.WriteAllBytes(pathTemp, xCertTemp.Export(X509ContentType.Pfx, senhaTemp));
+                                new Certificado().InstalarCertificado(pathTemp, senhaTemp);
+                            }
+                            finally
+                            {
+                                File.Delete(pathTemp);
+                            }
                         }
                     }
                     catch

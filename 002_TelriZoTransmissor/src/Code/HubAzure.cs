@@ -31,14 +31,15 @@ namespace TelriZo.Transmissor.Code {
         /// </summary>
         public void Registro_Inicializar() {
             try {
-                // Repeats until a key is obtained. An exception escaping an attempt stops the
-                // loop, and the method returns without listening.
+                // Repeats every five seconds until a key is obtained. An exception escaping an
+                // attempt stops the loop, and the method returns without listening.
                 while (this.chaveDispositivo.Length == 0) {
                     Registro_RetornarChaveDispositivo().Wait();
 
                     if (this.chaveDispositivo.Length == 0) {
                         RetNumero = 1;
                         RetTexto  = "Não foi Possível Registrar o Dispositivo";                        
+                        System.Threading.Thread.Sleep(5000);
                     }
                 }
             } catch (Exception e) {
@@ -62,7 +63,7 @@ namespace TelriZo.Transmissor.Code {
         /// </summary>
         async Task Registro_RetornarChaveDispositivo() {
             try {
-                registryManager = RegistryManager.CreateFromConnectionString(this.stringConexao);
+                registryManager = registryManager ?? RegistryManager.CreateFromConnectionString(this.stringConexao);
             } catch (Exception e) {
                 RetNumero = 1;
                 RetTexto  = $"Erro ao Conectar ao Hub de Notificações. Detalhe: {e.Message}";
@@ -94,7 +95,7 @@ namespace TelriZo.Transmissor.Code {
         /// </summary>
         async Task Registro_AguardarMensagem() {
             try {
-                DeviceClient dispositivoCliente = DeviceClient.Create(this.urlHubTransmissor, new DeviceAuthenticationWithRegistrySymmetricKey(this.idDispositivo, this.chaveDispositivo), Microsoft.Azure.Devices.Client.TransportType.Mqtt);
+                using DeviceClient dispositivoCliente = DeviceClient.Create(this.urlHubTransmissor, new DeviceAuthenticationWithRegistrySymmetricKey(this.idDispositivo, this.chaveDispositivo), Microsoft.Azure.Devices.Client.TransportType.Mqtt);
 
                 while (true) {
                     Microsoft.Azure.Devices.Client.Message messageata = await dispositivoCliente.ReceiveAsync();
@@ -103,8 +104,8 @@ namespace TelriZo.Transmissor.Code {
                     if (messageata == null)
                         continue;
 
-                    // The body is decoded as ASCII, so non-ASCII bytes arrive as '?'.
-                    OnRegistroMsgRecebida?.Invoke(Encoding.ASCII.GetString(messageata.GetBytes()));
+                    // The body is decoded as UTF-8, so accented text arrives intact.
+                    OnRegistroMsgRecebida?.Invoke(Encoding.UTF8.GetString(messageata.GetBytes()));
                     // Completion runs only after the handler returns. If the handler throws, the
                     // message stays uncompleted and the loop ends in the catch.
                     await dispositivoCliente.CompleteAsync(messageata);

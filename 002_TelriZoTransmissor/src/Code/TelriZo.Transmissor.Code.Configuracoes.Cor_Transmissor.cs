@@ -132,7 +132,7 @@ namespace TelriZo.Transmissor.Code
             /// <summary>
             /// Uses the same parent walk as ButtonPersonalizado_Loaded. If a Border is found, the
             /// image sits on a coloured face and takes TextoAcao; otherwise it takes PrimariaAcao.
-            /// If the first child is not a Border, the cast throws and no effect is applied.
+            /// If the first child is not a Border, the image takes PrimariaAcao as well.
             /// </summary>
             public static void BotaoAcaoImage_Loaded(Object sender, EventArgs e)
             {
@@ -152,7 +152,7 @@ namespace TelriZo.Transmissor.Code
                         xCount = VisualTreeHelper.GetChildrenCount((DependencyObject)xParent);
                     }
 
-                    Border xImg = (Border)VisualTreeHelper.GetChild((DependencyObject)xParent, 0);
+                    Border xImg = VisualTreeHelper.GetChild((DependencyObject)xParent, 0) as Border;
 
                     if (xImg != null)
                     {
