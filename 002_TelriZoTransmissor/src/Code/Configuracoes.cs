@@ -179,7 +179,7 @@ namespace TelriZo.Transmissor.Code
 
                 // Runs only once a hub URL is known. The queue thread waits until this has created
                 // the hub.
-                Registro_IniciarlizarAzureHub();
+                Registro_InicializarAzureHub();
             }
             catch (Exception ex)
             {
@@ -257,7 +257,7 @@ namespace TelriZo.Transmissor.Code
         /// <summary>
         /// Inicializa o Hub Azure e registra o método que recebe a mensagem do transmissor
         /// </summary>
-        public static void Registro_IniciarlizarAzureHub()
+        public static void Registro_InicializarAzureHub()
         {
             // The hub is created only once per process. The device id uses the store id in Fit
             // mode and the domain otherwise.
@@ -311,18 +311,18 @@ namespace TelriZo.Transmissor.Code
                     }
 
 
-                    DateTime? nullD = default(DateTime?);
+                    DateTime? dataSolicitacao = default(DateTime?);
 
                     // The sixth field, the request date, is optional. The first five are required:
                     // IdStatus, IdMov, IdLoja, TpStatus and CUF, in that order. A shorter message
                     // throws on indexing and is only logged.
                     if (msgSplit.Length > 5)
                     {
-                        nullD = msgSplit[5].CDateNullable();
+                        dataSolicitacao = msgSplit[5].CDateNullable();
                     }
 
                     //adiciona na lista
-                    var retornoEmissao = new RetornoEmissao(msgSplit[0].CGuid(), msgSplit[1].CGuid(), msgSplit[2].CInt(), msgSplit[3].CInt(), msgSplit[4].CInt(), nullD);
+                    var retornoEmissao = new RetornoEmissao(msgSplit[0].CGuid(), msgSplit[1].CGuid(), msgSplit[2].CInt(), msgSplit[3].CInt(), msgSplit[4].CInt(), dataSolicitacao);
                     lock (EmissaoPendente)
                         EmissaoPendente.Add(retornoEmissao);
 

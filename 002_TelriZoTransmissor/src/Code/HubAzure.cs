@@ -98,17 +98,17 @@ namespace TelriZo.Transmissor.Code {
                 using DeviceClient dispositivoCliente = DeviceClient.Create(this.urlHubTransmissor, new DeviceAuthenticationWithRegistrySymmetricKey(this.idDispositivo, this.chaveDispositivo), Microsoft.Azure.Devices.Client.TransportType.Mqtt);
 
                 while (true) {
-                    Microsoft.Azure.Devices.Client.Message messageata = await dispositivoCliente.ReceiveAsync();
+                    Microsoft.Azure.Devices.Client.Message mensagem = await dispositivoCliente.ReceiveAsync();
                     // ReceiveAsync returns null when no message arrived within its wait, so
                     // polling just continues.
-                    if (messageata == null)
+                    if (mensagem == null)
                         continue;
 
                     // The body is decoded as UTF-8, so accented text arrives intact.
-                    OnRegistroMsgRecebida?.Invoke(Encoding.UTF8.GetString(messageata.GetBytes()));
+                    OnRegistroMsgRecebida?.Invoke(Encoding.UTF8.GetString(mensagem.GetBytes()));
                     // Completion runs only after the handler returns. If the handler throws, the
                     // message stays uncompleted and the loop ends in the catch.
-                    await dispositivoCliente.CompleteAsync(messageata);
+                    await dispositivoCliente.CompleteAsync(mensagem);
                 }
             } catch (Exception e) {
                 RetNumero = 1;

@@ -33,7 +33,7 @@ namespace TelriZo.Transmissor.Code {
                 // Unindented XML is UTF-8 encoded and then compressed. The reply is decompressed
                 // and read as UTF-8, so both sides must use the same scheme.
                 byte[] vByteEmt = Zip.ComprimirArquivo(Encoding.UTF8.GetBytes(xmlIntegracao.ToString(SaveOptions.DisableFormatting)));
-                Byte[] arrMaster = wsTransmissor.retXMLTransmissor(vByteEmt, clPropriedades.Registro_SenhaWS(xDominio, -1), out iRetNumero, out sRetTexto);
+                Byte[] arrRetorno = wsTransmissor.retXMLTransmissor(vByteEmt, clPropriedades.Registro_SenhaWS(xDominio, -1), out iRetNumero, out sRetTexto);
 
                 // The service's code and text are kept even when it returns data, unless
                 // decompressing or parsing fails afterward.
@@ -42,8 +42,8 @@ namespace TelriZo.Transmissor.Code {
 
                 XElement xmlRetorno = null;
                 // No payload gives null with the service's code and text left in place.
-                if (arrMaster != null) {
-                    xmlRetorno = XElement.Parse(Encoding.UTF8.GetString(Zip.DescomprimirArquivo(arrMaster)));
+                if (arrRetorno != null) {
+                    xmlRetorno = XElement.Parse(Encoding.UTF8.GetString(Zip.DescomprimirArquivo(arrRetorno)));
                 }
 
                 return xmlRetorno;
@@ -82,17 +82,17 @@ namespace TelriZo.Transmissor.Code {
                 string sRetTexto  = string.Empty;
 
                 byte[] vByteEmt = Zip.ComprimirArquivo(Encoding.UTF8.GetBytes(xmlProcessar.ToString(SaveOptions.DisableFormatting)));
-                Byte[] arrMaster = wsTransmissor.evProcessarXMLTransmissor(vByteEmt, clPropriedades.Registro_SenhaWS(xDominio, -1), out iRetNumero, out sRetTexto);
+                Byte[] arrRetorno = wsTransmissor.evProcessarXMLTransmissor(vByteEmt, clPropriedades.Registro_SenhaWS(xDominio, -1), out iRetNumero, out sRetTexto);
                                           
                 RetNumero = iRetNumero;
                 RetTexto  = sRetTexto;
 
                 // An empty reply counts as not processed, keeping the service's code and text.
-                if (arrMaster == null) {
+                if (arrRetorno == null) {
                     return false;
                 }
 
-                XElement xmlRetorno = XElement.Parse(Encoding.UTF8.GetString(Zip.DescomprimirArquivo(arrMaster)));                
+                XElement xmlRetorno = XElement.Parse(Encoding.UTF8.GetString(Zip.DescomprimirArquivo(arrRetorno)));                
 
                 // The result is read from the retProc attribute on the reply's root element.
                 return Converte.CBool(Converte.CStringAtributo(xmlRetorno.Attribute("retProc")));
