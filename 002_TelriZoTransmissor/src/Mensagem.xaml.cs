@@ -218,7 +218,7 @@ namespace TelriZo.Transmissor
             if (e.Key == Key.Enter)
             {
                 e.Handled = true;
-                Retorno = ((TextBox)sender).Text.ToString();
+                Retorno = ((TextBox)sender).Text;
                 Registro_Fechar();
             }
             else if (e.Key == Key.Escape)
@@ -282,7 +282,7 @@ namespace TelriZo.Transmissor
         {
             if (TxtPadrao != null)
             {
-                this.Retorno = TxtPadrao.Text.ToString();
+                this.Retorno = TxtPadrao.Text;
             }
             else
             {

@@ -18,8 +18,7 @@ namespace TelriZo.Transmissor.Code
             {
                 if (!cCorZenlenex.IsLinear)
                 {
-                    SolidColorBrush xBackground = new SolidColorBrush(cCorZenlenex.Primaria);
-                    ((Zenlenex_Framework.WPF.Toolkit.ImageLabelPersonalizada)sender).BackgroundImagem = xBackground;
+                    ((ImageLabelPersonalizada)sender).BackgroundImagem = new SolidColorBrush(cCorZenlenex.Primaria);
                 }
             }
 
@@ -32,8 +31,7 @@ namespace TelriZo.Transmissor.Code
             {
                 if (!cCorZenlenex.IsLinear)
                 {
-                    SolidColorBrush xBackground = new SolidColorBrush(cCorZenlenex.Primaria);
-                    ((Border)sender).Background = xBackground;
+                    ((Border)sender).Background = new SolidColorBrush(cCorZenlenex.Primaria);
                 }
                 else
                 {

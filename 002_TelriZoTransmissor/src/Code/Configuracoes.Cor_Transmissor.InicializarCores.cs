@@ -37,18 +37,17 @@ namespace TelriZo.Transmissor.Code
 
                     if (cCorZenlenex.IsLinear)
                     {
-                        LinearGradientBrush xBackgroundLarg = new LinearGradientBrush();
-                        xBackgroundLarg.MappingMode = BrushMappingMode.RelativeToBoundingBox;
-                        xBackgroundLarg.StartPoint = new Point(0.5, 0);
-                        xBackgroundLarg.EndPoint = new Point(0.5, 1);
-                        xBackgroundLarg.GradientStops.Add(new GradientStop(cCorZenlenex.Primaria, cCorZenlenex.TomPrimario));
-                        xBackgroundLarg.GradientStops.Add(new GradientStop(cCorZenlenex.Secundaria, cCorZenlenex.TomSecundario));
-                        xControlRaiz.Background = xBackgroundLarg;
+                        LinearGradientBrush xBackground = new LinearGradientBrush();
+                        xBackground.MappingMode = BrushMappingMode.RelativeToBoundingBox;
+                        xBackground.StartPoint = new Point(0.5, 0);
+                        xBackground.EndPoint = new Point(0.5, 1);
+                        xBackground.GradientStops.Add(new GradientStop(cCorZenlenex.Primaria, cCorZenlenex.TomPrimario));
+                        xBackground.GradientStops.Add(new GradientStop(cCorZenlenex.Secundaria, cCorZenlenex.TomSecundario));
+                        xControlRaiz.Background = xBackground;
                     }
                     else
                     {
-                        SolidColorBrush xBackgroundCirc = new SolidColorBrush(cCorZenlenex.Primaria);
-                        xControlRaiz.Background = xBackgroundCirc;
+                        xControlRaiz.Background = new SolidColorBrush(cCorZenlenex.Primaria);
                     }
 
                     DependencyObject xContainer;
@@ -57,7 +56,7 @@ namespace TelriZo.Transmissor.Code
                         // For a top-level Window the visual parent is null, so GetChildrenCount
                         // throws. The catch below then applies the text colour and resource. For
                         // Mensagem, that catch is the normal path.
-                        Object xPar1 = VisualTreeHelper.GetParent((DependencyObject)xControlRaiz);
+                        Object xPar1 = VisualTreeHelper.GetParent(xControlRaiz);
                         if (VisualTreeHelper.GetChildrenCount((DependencyObject)xPar1) == 1)
                         {
                             Object xPar2 = VisualTreeHelper.GetParent((DependencyObject)xPar1);

@@ -17,7 +17,7 @@ namespace TelriZo.Transmissor.TaskBar
 
             Version ver = Assembly.GetExecutingAssembly().GetName().Version;
 
-            txtCod.Text = Transmissor.Code.Configuracoes.Dominio.ToString(); 
+            txtCod.Text = Transmissor.Code.Configuracoes.Dominio; 
             txtVersao.Text =  ver.Major.ToString("0") + "." + ver.Minor.ToString("00") + "." + ver.Build.ToString("00") + "." + ver.Revision.ToString("000");
 
 
