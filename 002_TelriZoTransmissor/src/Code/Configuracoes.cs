@@ -794,18 +794,17 @@ namespace TelriZo.Transmissor.Code
                     }
                 }
                 var xSchema = xParametros?.Element("schema")?.Value;
-                var xURLConsSitNFe = xParametros?.Element("retParametros")?.Elements("lojaConfig")?.Where(x => x.Attribute("cod").Value == "516")?.FirstOrDefault()?.Attribute("vConfig")?.Value;
-                var xURLRecepcao = xParametros?.Element("retParametros")?.Elements("lojaConfig")?.Where(x => x.Attribute("cod").Value == "517")?.FirstOrDefault()?.Attribute("vConfig")?.Value;
-                var xURLRetRecepcao = xParametros?.Element("retParametros")?.Elements("lojaConfig")?.Where(x => x.Attribute("cod").Value == "518")?.FirstOrDefault()?.Attribute("vConfig")?.Value;
-                var xURLDisr = xParametros?.Element("retParametros")?.Elements("lojaConfig")?.Where(x => x.Attribute("cod").Value == "519")?.FirstOrDefault()?.Attribute("vConfig")?.Value;
-                // When entry 548 is missing or not an integer, schema validation mode defaults to
-                // 2.
-                var xValidaSchema = int.TryParse(xParametros?.Element("retParametros")?.Elements("lojaConfig")?.Where(x => x.Attribute("cod")?.Value == "548")?.FirstOrDefault()?.Attribute("vConfig")?.Value, out var xValida) ? xValida : 2;
+                var xEnderecoConsultaQRCodeNFCe = xParametros?.Element("retParametros")?.Elements("lojaConfig")?.Where(x => x.Attribute("cod").Value == "516")?.FirstOrDefault()?.Attribute("vConfig")?.Value;
+                var xEnderecoConsultaDanfe = xParametros?.Element("retParametros")?.Elements("lojaConfig")?.Where(x => x.Attribute("cod").Value == "517")?.FirstOrDefault()?.Attribute("vConfig")?.Value;
+                var xIdCodSegurancaContribuinte = xParametros?.Element("retParametros")?.Elements("lojaConfig")?.Where(x => x.Attribute("cod").Value == "518")?.FirstOrDefault()?.Attribute("vConfig")?.Value;
+                var xCodSegurancaContribuinte = xParametros?.Element("retParametros")?.Elements("lojaConfig")?.Where(x => x.Attribute("cod").Value == "519")?.FirstOrDefault()?.Attribute("vConfig")?.Value;
+                // When entry 548 is missing or not an integer, the QR code version defaults to 2.
+                var xVersaoQrCode = int.TryParse(xParametros?.Element("retParametros")?.Elements("lojaConfig")?.Where(x => x.Attribute("cod")?.Value == "548")?.FirstOrDefault()?.Attribute("vConfig")?.Value, out var xVersao) ? xVersao : 2;
 
                 // Signing and validation return the final XML, which replaces xXml. The
                 // certificate actually used comes back through the ref argument and is the one
                 // passed to the sending step.
-                xXml = XElement.Parse(FenmeVex.v400.Esquema.Arquivos.Registro_AssinaValidaXML(xTpProcesso, cnpjAutorizado, xSchema, xURLConsSitNFe, xURLRecepcao, xURLRetRecepcao, xURLDisr, xXml.ToString(SaveOptions.DisableFormatting), ref xCertSelecionado, xValidaSchema));
+                xXml = XElement.Parse(FenmeVex.v400.Esquema.Arquivos.Registro_AssinaValidaXML(xTpProcesso, cnpjAutorizado, xSchema, xEnderecoConsultaQRCodeNFCe, xEnderecoConsultaDanfe, xIdCodSegurancaContribuinte, xCodSegurancaContribuinte, xXml.ToString(SaveOptions.DisableFormatting), ref xCertSelecionado, xVersaoQrCode));
 
                 //envia os dados ao sefaz
                 xRetornoXMLSefaz = Registro_envSefaz(xTpProcesso, xXml, xParametros, xCertSelecionado, out xRetTextoCpl);
