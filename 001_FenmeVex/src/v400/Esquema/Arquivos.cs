@@ -878,30 +878,27 @@ namespace FenmeVex.v400.Esquema
                 string lSchema = xXmlParametrosConfiguracao?.Element("schema").Value;
 
                 lSchema = string.IsNullOrEmpty(lSchema) ? "ND" : lSchema;
-                Arquivos Xml = new Arquivos();
                 switch (xTpProcesso)
                 {
                     case TpProcesso.Autorizacao:
                         Log.HabilitarLog = true;
                         Log.SalvarLogDia("Processo", "Inicio de autorizacao");
-                        string urlQrCodeAmbienteHomologacao = null;
-                        string urlQrCodeAmbienteProducao = null;
-                        string tokenIdHomologacao = null;
-                        string tokenHomologacao = null;
+                        string enderecoConsultaQRCodeNFCe = null;
+                        string enderecoConsultaDanfe = null;
+                        string idCodSegurancaContribuinte = null;
+                        string codSegurancaContribuinte = null;
                         int versaoQrCode = 2;
                         if (xXmlParametrosConfiguracao != null)
                         {
                             // The QR values come from codes 516 to 519. Code 548 sets the QR
                             // version, and it defaults to 2 when absent or not numeric.
-                            urlQrCodeAmbienteHomologacao = xXmlParametrosConfiguracao.Element("retParametros").Descendants("lojaConfig").FirstOrDefault(x => x.Attribute("cod").Value == "516")?.Attribute("vConfig").Value;
-                            urlQrCodeAmbienteProducao = xXmlParametrosConfiguracao.Element("retParametros").Descendants("lojaConfig").FirstOrDefault(x => x.Attribute("cod").Value == "517")?.Attribute("vConfig").Value;
-                            tokenIdHomologacao = xXmlParametrosConfiguracao.Element("retParametros").Descendants("lojaConfig").FirstOrDefault(x => x.Attribute("cod").Value == "518")?.Attribute("vConfig").Value;
-                            tokenHomologacao = xXmlParametrosConfiguracao.Element("retParametros").Descendants("lojaConfig").FirstOrDefault(x => x.Attribute("cod").Value == "519")?.Attribute("vConfig").Value;
+                            enderecoConsultaQRCodeNFCe = xXmlParametrosConfiguracao.Element("retParametros").Descendants("lojaConfig").FirstOrDefault(x => x.Attribute("cod").Value == "516")?.Attribute("vConfig").Value;
+                            enderecoConsultaDanfe = xXmlParametrosConfiguracao.Element("retParametros").Descendants("lojaConfig").FirstOrDefault(x => x.Attribute("cod").Value == "517")?.Attribute("vConfig").Value;
+                            idCodSegurancaContribuinte = xXmlParametrosConfiguracao.Element("retParametros").Descendants("lojaConfig").FirstOrDefault(x => x.Attribute("cod").Value == "518")?.Attribute("vConfig").Value;
+                            codSegurancaContribuinte = xXmlParametrosConfiguracao.Element("retParametros").Descendants("lojaConfig").FirstOrDefault(x => x.Attribute("cod").Value == "519")?.Attribute("vConfig").Value;
                             versaoQrCode = xXmlParametrosConfiguracao.Element("retParametros").Descendants("lojaConfig").FirstOrDefault(x => x.Attribute("cod").Value == "548")?.Attribute("vConfig").Value.ToIntNullable() ?? 2;
                         }
-                        // Arguments are passed by position: the token id, then the token, then the
-                        // QR query address, then the key-lookup address.
-                        lRetorna = Xml.xmlAutorizacaoFinal(lRetorna, tokenIdHomologacao, tokenHomologacao, urlQrCodeAmbienteHomologacao, urlQrCodeAmbienteProducao, versaoQrCode);
+                        lRetorna = FuncXml.xmlAutorizacaoFinal(lRetorna, idCodSegurancaContribuinte, codSegurancaContribuinte, enderecoConsultaQRCodeNFCe, enderecoConsultaDanfe, versaoQrCode);
                         if (lValidaArq)
                         {
                             // The note itself is validated before it is wrapped, and the batch is
@@ -913,7 +910,7 @@ namespace FenmeVex.v400.Esquema
                             }
                         }
                         Log.SalvarLogDia("Processo", "XML assinado: " + lRetorna);
-                        lRetorna = Xml.xmlLoteAutorizacao(lRetorna, 1, xIndSinc);
+                        lRetorna = FuncXml.xmlLoteAutorizacao(lRetorna, 1, xIndSinc);
                         Log.SalvarLogDia("Processo", "XML lote autorizacao: " + lRetorna);
                         if (lValidaArq)
                         {
