@@ -456,21 +456,21 @@ namespace FenmeVex.v400.Esquema.PL009v
 					// TabIde resets RetNumero to 0 again. The check below therefore only catches a
 					// failure in creating the table itself, not in the date formatting above.
 					DataTable dataTable = this.TabIde();
-					string value = string.Empty;
-					string text = string.Empty;
-					string text2 = string.Empty;
+					string xDh = string.Empty;
+					string xDhS = string.Empty;
+					string xDhCont = string.Empty;
 					// Dates are written with the offset held in ide_gmt, which defaults to 3.
 					// Change it through Ide_GMT before calling if the issuer is in another offset.
-					value = Converte.CStringDateGmt(this.Ide_dhEmi, "-", this.ide_gmt);
+					xDh = Converte.CStringDateGmt(this.Ide_dhEmi, "-", this.ide_gmt);
 					// dhSaiEnt is optional. When it is null, its column gets an empty string
 					// rather than a formatted date.
 					if (this.Ide_dhSaiEnt != null)
 					{
-						text = Converte.CStringDateGmt(Converte.CDate(this.Ide_dhSaiEnt, false), "-", this.ide_gmt);
+						xDhS = Converte.CStringDateGmt(Converte.CDate(this.Ide_dhSaiEnt, false), "-", this.ide_gmt);
 					}
 					if (this.Ide_dhCont != null)
 					{
-						text2 = Converte.CStringDateGmt(Converte.CDate(this.Ide_dhCont, false), "-", this.ide_gmt);
+						xDhCont = Converte.CStringDateGmt(Converte.CDate(this.Ide_dhCont, false), "-", this.ide_gmt);
 					}
 					if (this.RetNumero == 1)
 					{
@@ -488,8 +488,8 @@ namespace FenmeVex.v400.Esquema.PL009v
 						this.Ide_mod.ToString(),
 						this.Ide_serie.ToString(),
 						this.Ide_nnf.ToString(),
-						value,
-						text,
+						xDh,
+						xDhS,
 						this.Ide_tpNF.ToString(),
 						this.Ide_idDest.ToString(),
 						this.Ide_cMunFG.ToString(),
@@ -501,7 +501,7 @@ namespace FenmeVex.v400.Esquema.PL009v
 						this.Ide_indFinal.ToString(),
 						this.Ide_indPres.ToString(),
 						this.Ide_verProc.ToString(),
-						text2,
+						xDhCont,
 						this.Ide_xJust.ToString()
 					});
 					return dataTable;
@@ -731,12 +731,12 @@ namespace FenmeVex.v400.Esquema.PL009v
 			{
 				try
 				{
-					string text = string.Empty;
-					string text2 = string.Empty;
+					string xCpf = string.Empty;
+					string xCnpj = string.Empty;
 					// For a Manual reference, the cleaned document always goes to the CNPJ column.
 					if (this.Nfref_tipo == Estrutura.NFRef.TpDoc.Manual)
 					{
-						text2 = this.Nfref_doc;
+						xCnpj = this.Nfref_doc;
 					}
 					else if (this.Nfref_tipo == Estrutura.NFRef.TpDoc.Produtor)
 					{
@@ -745,11 +745,11 @@ namespace FenmeVex.v400.Esquema.PL009v
 						// CNPJ column and "12345678901" goes to the CPF column.
 						if (this.Nfref_doc.Length == 14)
 						{
-							text2 = this.Nfref_doc;
+							xCnpj = this.Nfref_doc;
 						}
 						else
 						{
-							text = this.Nfref_doc;
+							xCpf = this.Nfref_doc;
 						}
 					}
 					// Only the columns of the chosen TpDoc are filled; every other column gets an
@@ -759,14 +759,14 @@ namespace FenmeVex.v400.Esquema.PL009v
 						(this.Nfref_tipo == Estrutura.NFRef.TpDoc.NFe) ? this.nfref_chave : "",
 						(this.Nfref_tipo == Estrutura.NFRef.TpDoc.Manual) ? this.Nfref_cUF.ToString() : "",
 						(this.Nfref_tipo == Estrutura.NFRef.TpDoc.Manual) ? this.Nfref_AAMM : "",
-						(this.Nfref_tipo == Estrutura.NFRef.TpDoc.Manual) ? text2 : "",
+						(this.Nfref_tipo == Estrutura.NFRef.TpDoc.Manual) ? xCnpj : "",
 						(this.Nfref_tipo == Estrutura.NFRef.TpDoc.Manual) ? this.Nfref_mod : "",
 						(this.Nfref_tipo == Estrutura.NFRef.TpDoc.Manual) ? this.Nfref_serie.ToString() : "",
 						(this.Nfref_tipo == Estrutura.NFRef.TpDoc.Manual) ? this.Nfref_nNF.ToString() : "",
 						(this.Nfref_tipo == Estrutura.NFRef.TpDoc.Produtor) ? this.Nfref_cUF.ToString() : "",
 						(this.Nfref_tipo == Estrutura.NFRef.TpDoc.Produtor) ? this.Nfref_AAMM : "",
-						(this.Nfref_tipo == Estrutura.NFRef.TpDoc.Produtor) ? text2 : "",
-						(this.Nfref_tipo == Estrutura.NFRef.TpDoc.Produtor) ? text : "",
+						(this.Nfref_tipo == Estrutura.NFRef.TpDoc.Produtor) ? xCnpj : "",
+						(this.Nfref_tipo == Estrutura.NFRef.TpDoc.Produtor) ? xCpf : "",
 						(this.Nfref_tipo == Estrutura.NFRef.TpDoc.Produtor) ? this.Nfref_IE : "",
 						(this.Nfref_tipo == Estrutura.NFRef.TpDoc.Produtor) ? this.Nfref_mod : "",
 						(this.Nfref_tipo == Estrutura.NFRef.TpDoc.Produtor) ? this.Nfref_serie.ToString() : "",
@@ -1695,17 +1695,17 @@ namespace FenmeVex.v400.Esquema.PL009v
 				}
 				try
 				{
-					string value = string.Empty;
-					string value2 = string.Empty;
+					string xCpf = string.Empty;
+					string xCnpj = string.Empty;
 					// A 14-character document goes to the CNPJ column and anything shorter to the
-					// CPF column. The row below is ordered cnpj, cpf, so value2 comes first.
+					// CPF column. The row below is ordered cnpj, cpf, so xCnpj comes first.
 					if (this.Aut_doc.Length == 14)
 					{
-						value2 = this.Aut_doc;
+						xCnpj = this.Aut_doc;
 					}
 					else
 					{
-						value = this.Aut_doc;
+						xCpf = this.Aut_doc;
 					}
 					if (this.RetNumero == 1)
 					{
@@ -1713,8 +1713,8 @@ namespace FenmeVex.v400.Esquema.PL009v
 					}
 					xTabAutXml.Rows.Add(new object[]
 					{
-						value2,
-						value
+						xCnpj,
+						xCpf
 					});
 					return xTabAutXml;
 				}
@@ -7114,25 +7114,25 @@ namespace FenmeVex.v400.Esquema.PL009v
 				}
 				try
 				{
-					string value = string.Empty;
-					string value2 = string.Empty;
+					string xDFab = string.Empty;
+					string xDVal = string.Empty;
 					// A null manufacture or expiry date leaves its column empty. Otherwise it is
 					// written as yyyy-MM-dd, for example "2024-03-05".
 					if (this.Rastro_dFab != null)
 					{
-						value = Converte.CDate(this.Rastro_dFab, false).ToString("yyyy-MM-dd");
+						xDFab = Converte.CDate(this.Rastro_dFab, false).ToString("yyyy-MM-dd");
 					}
 					if (this.Rastro_dVal != null)
 					{
-						value2 = Converte.CDate(this.Rastro_dVal, false).ToString("yyyy-MM-dd");
+						xDVal = Converte.CDate(this.Rastro_dVal, false).ToString("yyyy-MM-dd");
 					}
 					xTabRastro.Rows.Add(new object[]
 					{
 						this.Rastro_idProd,
 						this.Rastro_nLote,
 						this.Rastro_qLote.ToString("0.000").Replace(",", "."),
-						value,
-						value2,
+						xDFab,
+						xDVal,
 						this.Rastro_cAgreg
 					});
 				}
