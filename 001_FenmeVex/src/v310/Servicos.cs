@@ -912,7 +912,6 @@ namespace FenmeVex.v310 {
         string xmlRetData = string.Empty;
         XNamespace Ns = "http://www.portalfiscal.inf.br/nfe";
         XDocument xRetNFe = XDocument.Parse(strRetorno);
-        XElement xRetor = xRetNFe.Element(Ns + "retDownloadNFe");
         // Element chains throw when xMotivo, cStat or dhResp is missing. The catch then reports
         // the failure with RetNumero 1.
         xmlRetMotivo = xRetNFe.Element(Ns + "retDownloadNFe").Element(Ns + "xMotivo").Value;
@@ -1082,9 +1081,9 @@ namespace FenmeVex.v310 {
         string xmlRetData = string.Empty;
         XNamespace Ns = "http://www.portalfiscal.inf.br/nfe";
         XDocument xRetNFe = XDocument.Parse(strRetorno);
-        XElement xRetor = xRetNFe.Element(Ns + "retDownloadNFe");
+        XElement xRetDownloadNFe = xRetNFe.Element(Ns + "retDownloadNFe");
         // When retNFe is missing this is null, and the ToString below throws into the catch.
-        XElement xProtEvento = xRetor.Element(Ns + "retNFe");
+        XElement xProtEvento = xRetDownloadNFe.Element(Ns + "retNFe");
 
         xmlRetMotivo = ZenlenexXml.RetTag(xProtEvento.ToString(), "xMotivo");
         xmlRetStatus = ZenlenexXml.RetTag(xProtEvento.ToString(), "cStat");

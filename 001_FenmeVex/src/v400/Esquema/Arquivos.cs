@@ -595,7 +595,7 @@ namespace FenmeVex.v400.Esquema
 
                 // Substring(3) drops the "NFe" prefix of the Id attribute, leaving the bare access
                 // key that the QR parameters expect.
-                string conteudoHash3 = "chNFe=" +
+                string conteudoHash310 = "chNFe=" +
                               Zenlenex_Framework.Util.Converte.CString(xmlNFCe.Element(xmlns + "infNFe").Attribute("Id").Value).Substring(3) +
                               "&nVersao=100" +
                               "&tpAmb=" + Zenlenex_Framework.Util.Converte.CString(xmlNFCe.Element(xmlns + "infNFe").Element(xmlns + "ide").Element(xmlns + "tpAmb").Value) +
@@ -609,7 +609,7 @@ namespace FenmeVex.v400.Esquema
                 // A "?" is added only when the query address doesn't already end with one. The
                 // address must not be empty, because Substring(Length - 1) throws on an empty
                 // string.
-                retQRCode = xEnderecoConsultaQRCodeNFCe + (xEnderecoConsultaQRCodeNFCe.Substring(xEnderecoConsultaQRCodeNFCe.Length - 1) == "?" ? "" : "?") + conteudoHash3 + "&cHashQRCode=" + Zenlenex_Framework.Util.Criptografia.GerarHashSHA1(conteudoHash3 + xCodSegurancaContribuinte);
+                retQRCode = xEnderecoConsultaQRCodeNFCe + (xEnderecoConsultaQRCodeNFCe.Substring(xEnderecoConsultaQRCodeNFCe.Length - 1) == "?" ? "" : "?") + conteudoHash310 + "&cHashQRCode=" + Zenlenex_Framework.Util.Criptografia.GerarHashSHA1(conteudoHash310 + xCodSegurancaContribuinte);
             }
             else if (xVersaoQrCode == 2)
             {
@@ -645,13 +645,13 @@ namespace FenmeVex.v400.Esquema
             }
             else
             {
-                string conteudoHash2;
+                string conteudoQRCode3;
 
                 if (xmlNFCe.Element(xmlns + "infNFe").Element(xmlns + "ide").Element(xmlns + "tpEmis").Value == "9")
                 {
                     // This is the version 3 payload: the same fields as version 2 but tagged "3",
-                    // with no token id and no hash appended in line 609.
-                    conteudoHash2 = xmlNFCe.Element(xmlns + "infNFe").Attribute("Id").Value.Substring(3) + "|" +
+                    // with no token id and no hash appended.
+                    conteudoQRCode3 = xmlNFCe.Element(xmlns + "infNFe").Attribute("Id").Value.Substring(3) + "|" +
                               "3" + "|" +
                               xmlNFCe.Element(xmlns + "infNFe").Element(xmlns + "ide").Element(xmlns + "tpAmb").Value + "|" +
                               Zenlenex_Framework.Util.Converte.CDateElement(xmlNFCe.Element(xmlns + "infNFe").Element(xmlns + "ide").Element(xmlns + "dhEmi")).Day.ToString("00") + "|" +
@@ -660,12 +660,12 @@ namespace FenmeVex.v400.Esquema
                 }
                 else
                 {
-                    conteudoHash2 = xmlNFCe.Element(xmlns + "infNFe").Attribute("Id").Value.Substring(3) + "|" +
+                    conteudoQRCode3 = xmlNFCe.Element(xmlns + "infNFe").Attribute("Id").Value.Substring(3) + "|" +
                               "3" + "|" +
                               xmlNFCe.Element(xmlns + "infNFe").Element(xmlns + "ide").Element(xmlns + "tpAmb").Value;
                 }
 
-                retQRCode = xEnderecoConsultaQRCodeNFCe + (xEnderecoConsultaQRCodeNFCe.Substring(xEnderecoConsultaQRCodeNFCe.Length - 1) == "?" ? "" : "?") + "p=" + conteudoHash2;
+                retQRCode = xEnderecoConsultaQRCodeNFCe + (xEnderecoConsultaQRCodeNFCe.Substring(xEnderecoConsultaQRCodeNFCe.Length - 1) == "?" ? "" : "?") + "p=" + conteudoQRCode3;
                 urlChave = xEnderecoConsultaDanfe;
             }
 
