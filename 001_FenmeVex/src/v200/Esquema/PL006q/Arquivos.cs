@@ -61,14 +61,14 @@ namespace FenmeVex.v200.Esquema.PL006q
                 // "123.456.789-09" becomes 11 digits (CPF), and "12.345.678/0001-90" becomes 14
                 // digits (CNPJ).
                 xDoc = xDoc.Replace(".", string.Empty).Replace(",", string.Empty).Replace("-", string.Empty).Replace("/", string.Empty);
-                int low = 11;
-                int high = 14;
-                int docl = xDoc.Length;
-                string cOrg = string.Empty;
+                int lTamanhoCpf = 11;
+                int lTamanhoCnpj = 14;
+                int lDocLength = xDoc.Length;
+                string lDoc = string.Empty;
                 // Any other length, including an empty document, gets no element and the method
                 // fails with RetNumero = 1.
-                if (docl == low) { cOrg = "<CPF>" + xDoc + "</CPF>"; }
-                else if (docl == high) { cOrg = "<CNPJ>" + xDoc + "</CNPJ>"; }
+                if (lDocLength == lTamanhoCpf) { lDoc = "<CPF>" + xDoc + "</CPF>"; }
+                else if (lDocLength == lTamanhoCnpj) { lDoc = "<CNPJ>" + xDoc + "</CNPJ>"; }
                 else
                 {
                     RetNumero = 1;
@@ -84,7 +84,7 @@ namespace FenmeVex.v200.Esquema.PL006q
                 sb.Append("<infEvento Id='ID110110" + xchNFe + xnSeqEvento.ToString("00") + "'>");
                 sb.Append("<cOrgao>" + xCUF.ToString() + "</cOrgao>");
                 sb.Append("<tpAmb>" + xtpAmb.ToString() + "</tpAmb>");
-                sb.Append(cOrg);
+                sb.Append(lDoc);
                 sb.Append("<chNFe>" + xchNFe + "</chNFe>");
                 sb.Append("<dhEvento>" + xdhEvento + "</dhEvento>");
                 sb.Append("<tpEvento>110110</tpEvento>");
@@ -120,12 +120,12 @@ namespace FenmeVex.v200.Esquema.PL006q
             try
             {
                 xDoc = xDoc.Replace(".", string.Empty).Replace(",", string.Empty).Replace("-", string.Empty).Replace("/", string.Empty);
-                int low = 11;
-                int high = 14;
-                int docl = xDoc.Length;
-                string cOrg = string.Empty;
-                if (docl == low) { cOrg = "<CPF>" + xDoc + "</CPF>"; }
-                else if (docl == high) { cOrg = "<CNPJ>" + xDoc + "</CNPJ>"; }
+                int lTamanhoCpf = 11;
+                int lTamanhoCnpj = 14;
+                int lDocLength = xDoc.Length;
+                string lDoc = string.Empty;
+                if (lDocLength == lTamanhoCpf) { lDoc = "<CPF>" + xDoc + "</CPF>"; }
+                else if (lDocLength == lTamanhoCnpj) { lDoc = "<CNPJ>" + xDoc + "</CNPJ>"; }
                 else
                 {
                     RetNumero = 1;
@@ -139,7 +139,7 @@ namespace FenmeVex.v200.Esquema.PL006q
                 sb.Append("<infEvento Id='ID110111" + xchNFe + xnSeqEvento.ToString("00") + "'>");
                 sb.Append("<cOrgao>" + xCUF.ToString() + "</cOrgao>");
                 sb.Append("<tpAmb>" + xtpAmb.ToString() + "</tpAmb>");
-                sb.Append(cOrg);
+                sb.Append(lDoc);
                 sb.Append("<chNFe>" + xchNFe + "</chNFe>");
                 sb.Append("<dhEvento>" + xdhEvento + "</dhEvento>");
                 sb.Append("<tpEvento>110111</tpEvento>");

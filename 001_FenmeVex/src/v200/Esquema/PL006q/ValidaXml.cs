@@ -59,34 +59,34 @@ namespace FenmeVex.v200.Esquema.PL006q
         {
             try
             {
-                string s0 = "FenmeVex.v200.Esquema.PL006q.Esquema.";
+                string PathSchema = "FenmeVex.v200.Esquema.PL006q.Esquema.";
                 System.Xml.Schema.XmlSchemaSet xS = new System.Xml.Schema.XmlSchemaSet();
                 // Signature schema is added for every type, ahead of the message-specific schemas.
-                AddXmlSchemaSet(s0 + "xmldsig-core-schema_v1.01.xsd", xS);
+                AddXmlSchemaSet(PathSchema + "xmldsig-core-schema_v1.01.xsd", xS);
                 switch (xTp)
                 {
                     case tpValida.Recibo:
                         // Basic types go in before the schemas that use them.
-                        AddXmlSchemaSet(s0 + "tiposBasico_v1.03.xsd", xS);
-                        AddXmlSchemaSet(s0 + "consReciNFe_v2.00.xsd", xS);
-                        AddXmlSchemaSet(s0 + "leiauteNFe_v2.00.xsd", xS);
+                        AddXmlSchemaSet(PathSchema + "tiposBasico_v1.03.xsd", xS);
+                        AddXmlSchemaSet(PathSchema + "consReciNFe_v2.00.xsd", xS);
+                        AddXmlSchemaSet(PathSchema + "leiauteNFe_v2.00.xsd", xS);
                         break;
                     case tpValida.Consulta:
-                        AddXmlSchemaSet(s0 + "tiposBasico_v1.03.xsd", xS);
-                        AddXmlSchemaSet(s0 + "consSitNFe_v2.01.xsd", xS);
-                        AddXmlSchemaSet(s0 + "leiauteConsSitNFe_v2.01.xsd", xS);
+                        AddXmlSchemaSet(PathSchema + "tiposBasico_v1.03.xsd", xS);
+                        AddXmlSchemaSet(PathSchema + "consSitNFe_v2.01.xsd", xS);
+                        AddXmlSchemaSet(PathSchema + "leiauteConsSitNFe_v2.01.xsd", xS);
                         break;
                     case tpValida.EventoCancelamento:
-                        AddXmlSchemaSet(s0 + "tiposBasico_v1.03.xsd", xS);
-                        AddXmlSchemaSet(s0 + "envEventoCancNFe_v1.00.xsd", xS);
-                        AddXmlSchemaSet(s0 + "leiauteEventoCancNFe_v1.00.xsd", xS);
-                        AddXmlSchemaSet(s0 + "e110111_v1.00.xsd", xS);
+                        AddXmlSchemaSet(PathSchema + "tiposBasico_v1.03.xsd", xS);
+                        AddXmlSchemaSet(PathSchema + "envEventoCancNFe_v1.00.xsd", xS);
+                        AddXmlSchemaSet(PathSchema + "leiauteEventoCancNFe_v1.00.xsd", xS);
+                        AddXmlSchemaSet(PathSchema + "e110111_v1.00.xsd", xS);
                         break;
                     case tpValida.EventoCCe:
-                        AddXmlSchemaSet(s0 + "tiposBasico_v1.03.xsd", xS);
-                        AddXmlSchemaSet(s0 + "envCCe_v1.00.xsd", xS);
-                        AddXmlSchemaSet(s0 + "leiauteCCe_v1.00.xsd", xS);
-                        AddXmlSchemaSet(s0 + "e110110_v1.00.xsd", xS);
+                        AddXmlSchemaSet(PathSchema + "tiposBasico_v1.03.xsd", xS);
+                        AddXmlSchemaSet(PathSchema + "envCCe_v1.00.xsd", xS);
+                        AddXmlSchemaSet(PathSchema + "leiauteCCe_v1.00.xsd", xS);
+                        AddXmlSchemaSet(PathSchema + "e110110_v1.00.xsd", xS);
                         break;
                 }
                 return xS;

@@ -1889,17 +1889,17 @@ namespace FenmeVex.v400.Esquema.PL009v
                 {
                     sb.Append("<transporta>");
 
-                    bool bTmp = false;
+                    bool bTemDoc = false;
                     //CNPJ OU CPF
                     if (!String.IsNullOrEmpty(Zenlenex_Framework.Util.Converte.CString(dr["transp_cnpj"], 15)))
                     {
                         sb.Append("<CNPJ>" + Zenlenex_Framework.Util.Converte.CString(dr["transp_cnpj"], 15) + "</CNPJ>");
-                        bTmp = true;
+                        bTemDoc = true;
                     }
                     else if (!String.IsNullOrEmpty(Zenlenex_Framework.Util.Converte.CString(dr["transp_cpf"], 11)))
                     {
                         sb.Append("<CPF>" + Zenlenex_Framework.Util.Converte.CString(dr["transp_cpf"], 11) + "</CPF>");
-                        bTmp = true;
+                        bTemDoc = true;
                     }
 
                     //NOME
@@ -1909,7 +1909,7 @@ namespace FenmeVex.v400.Esquema.PL009v
                     }
 
                     //INSCRICAO ESTADUAL
-                    if (bTmp && !String.IsNullOrEmpty(Zenlenex_Framework.Util.Converte.CString(dr["transp_ie"], 15)))
+                    if (bTemDoc && !String.IsNullOrEmpty(Zenlenex_Framework.Util.Converte.CString(dr["transp_ie"], 15)))
                     {
                         sb.Append("<IE>" + Zenlenex_Framework.Util.Converte.CString(dr["transp_ie"], 15) + "</IE>");
                     }
