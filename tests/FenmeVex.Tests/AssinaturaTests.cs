@@ -12,7 +12,7 @@ using TpProcesso = FenmeVex.v400.Esquema.Arquivos.TpProcesso;
 namespace FenmeVex.Tests
 {
     /// <summary>
-    /// Jobs 4 e 6: QR Code da NFC-e e Registro_AssinaValidaXML (as duas sobrecargas).
+    /// QR Code da NFC-e e Registro_AssinaValidaXML (as duas sobrecargas).
     /// </summary>
     public class AssinaturaTests
     {
@@ -127,9 +127,9 @@ namespace FenmeVex.Tests
     {
         public string Assinar(string xXml, ref X509Certificate2 xCert)
         {
-            var z = new Zenlenex_Framework.Util.ZenlenexXml();
-            string assinado = z.AssinarXML(xXml, Certificados.Valido, "infNFe", ref xCert);
-            if (z.RetNumero == 1) throw new Exception(z.RetTexto);
+            var zenlenexXml = new Zenlenex_Framework.Util.ZenlenexXml();
+            string assinado = zenlenexXml.AssinarXML(xXml, Certificados.Valido, "infNFe", ref xCert);
+            if (zenlenexXml.RetNumero == 1) throw new Exception(zenlenexXml.RetTexto);
             return assinado;
         }
     }

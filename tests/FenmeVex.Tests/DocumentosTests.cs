@@ -13,7 +13,7 @@ using E4 = FenmeVex.v400.Esquema.PL009v.Estrutura;
 namespace FenmeVex.Tests
 {
     /// <summary>
-    /// Jobs 1 a 3: TXT para NF-e 3.10, NF-e a partir das seções e os documentos de pedido.
+    /// TXT para NF-e 3.10, NF-e a partir das seções e os documentos de pedido.
     /// </summary>
     public class DocumentosTests
     {

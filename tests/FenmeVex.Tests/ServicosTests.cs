@@ -36,7 +36,7 @@ namespace FenmeVex.Tests
     }
 
     /// <summary>
-    /// Job 7: os Servicos v310 e v200 falando com o simulador da SEFAZ.
+    /// Os Servicos v310 e v200 falando com o simulador da SEFAZ.
     /// </summary>
     public class ServicosTests : IClassFixture<SefazFixture>
     {
@@ -81,8 +81,8 @@ namespace FenmeVex.Tests
 
         private string Cancelamento(string xChave, string xProtocolo)
         {
-            var z = new Zenlenex_Framework.Util.ZenlenexXml();
-            return arq.xmlEnvEventoCancelamento(z.AssinarXML(arq.xmlEventoCancelamento(2, 35, Emitente, xChave, DateTime.Now.ToString("yyyy-MM-ddTHH:mm:sszzz"), 1, "CANCELAMENTO POR ERRO DE DIGITACAO", xProtocolo), Cert(), "infEvento"));
+            var zenlenexXml = new Zenlenex_Framework.Util.ZenlenexXml();
+            return arq.xmlEnvEventoCancelamento(zenlenexXml.AssinarXML(arq.xmlEventoCancelamento(2, 35, Emitente, xChave, DateTime.Now.ToString("yyyy-MM-ddTHH:mm:sszzz"), 1, "CANCELAMENTO POR ERRO DE DIGITACAO", xProtocolo), Cert(), "infEvento"));
         }
 
         private static X509Certificate2 Cert()
@@ -158,8 +158,8 @@ namespace FenmeVex.Tests
         public void InutilizacaoRegistraFaixa()
         {
             var s = new FenmeVex.v310.Servicos();
-            var z = new Zenlenex_Framework.Util.ZenlenexXml();
-            string inut = z.AssinarXML(arq.xmlInutilizacao(2, 35, 7, Emitente, 10, 20, "26", "NUMERACAO PULADA POR ERRO"), Cert(), "infInut");
+            var zenlenexXml = new Zenlenex_Framework.Util.ZenlenexXml();
+            string inut = zenlenexXml.AssinarXML(arq.xmlInutilizacao(2, 35, 7, Emitente, 10, 20, "26", "NUMERACAO PULADA POR ERRO"), Cert(), "infInut");
             s.NFeInutilizacao(url, 35, Certificados.Valido, inut, out string prot, out _, out string status, out _, out _);
             Assert.Equal("102", status);
             Assert.Matches("^[0-9]{15}$", prot);
@@ -177,8 +177,8 @@ namespace FenmeVex.Tests
             s.NFeCadastro(url, 35, Certificados.Valido, arq.xmlCadastro(2, "SP", "00000000000191"), out _, out status, out _, out _);
             Assert.Equal("259", status);
 
-            var z = new Zenlenex_Framework.Util.ZenlenexXml();
-            string cce = arq.xmlEnvEventoCce(z.AssinarXML(arq.xmlEventoCce(2, 35, Emitente, chave, DateTime.Now.ToString("yyyy-MM-ddTHH:mm:sszzz"), 1, "CORRECAO DO ENDERECO", arq.xRetCondUso()), Cert(), "infEvento"));
+            var zenlenexXml = new Zenlenex_Framework.Util.ZenlenexXml();
+            string cce = arq.xmlEnvEventoCce(zenlenexXml.AssinarXML(arq.xmlEventoCce(2, 35, Emitente, chave, DateTime.Now.ToString("yyyy-MM-ddTHH:mm:sszzz"), 1, "CORRECAO DO ENDERECO", arq.xRetCondUso()), Cert(), "infEvento"));
             s.NFeEvento(url, 35, Certificados.Valido, cce, out string prot, out _, out status, out _, out _);
             Assert.Equal("135", status);
         }
@@ -235,8 +235,8 @@ namespace FenmeVex.Tests
             Assert.Equal("100", status);
             s.NFeConsulta(url, xCUF, Certificados.Valido, arq.xmlConsulta(2, Chave(numero)), out _, out _, out status, out _, out _);
             Assert.Equal("100", status);
-            var z = new Zenlenex_Framework.Util.ZenlenexXml();
-            string inut = z.AssinarXML(arq.xmlInutilizacao(2, xCUF, xCUF, Emitente, 1, 2, "26", "NUMERACAO PULADA POR ERRO"), Cert(), "infInut");
+            var zenlenexXml = new Zenlenex_Framework.Util.ZenlenexXml();
+            string inut = zenlenexXml.AssinarXML(arq.xmlInutilizacao(2, xCUF, xCUF, Emitente, 1, 2, "26", "NUMERACAO PULADA POR ERRO"), Cert(), "infInut");
             s.NFeInutilizacao(url, xCUF, Certificados.Valido, inut, out _, out _, out status, out _, out _);
             Assert.Equal("102", status);
         }
@@ -252,8 +252,8 @@ namespace FenmeVex.Tests
             Assert.Equal(protocolo, prot);
             s.NFeRetAutorizacao(url, 35, Certificados.Valido, a2.xmlRetAutorizacao(2, "351999999999999"), out _, out _, out status, out _, out _);
             Assert.Equal("106", status);
-            var z = new Zenlenex_Framework.Util.ZenlenexXml();
-            string canc = a2.xmlEnvEventoCancelamento(z.AssinarXML(a2.xmlEventoCancelamento(2, 35, Emitente, chave, DateTime.Now.ToString("yyyy-MM-ddTHH:mm:sszzz"), 1, "CANCELAMENTO POR ERRO DE DIGITACAO", protocolo), Cert(), "infEvento"));
+            var zenlenexXml = new Zenlenex_Framework.Util.ZenlenexXml();
+            string canc = a2.xmlEnvEventoCancelamento(zenlenexXml.AssinarXML(a2.xmlEventoCancelamento(2, 35, Emitente, chave, DateTime.Now.ToString("yyyy-MM-ddTHH:mm:sszzz"), 1, "CANCELAMENTO POR ERRO DE DIGITACAO", protocolo), Cert(), "infEvento"));
             s.NFeEvento(url, 35, Certificados.Valido, canc, out string protEvento, out _, out status, out _, out _);
             Assert.Equal("135", status);
         }

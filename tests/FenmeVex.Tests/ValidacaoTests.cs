@@ -8,7 +8,7 @@ using V4 = FenmeVex.v400.Esquema;
 namespace FenmeVex.Tests
 {
     /// <summary>
-    /// Job 5: o que os montadores produzem passa no ValidaXml da sua versão; um campo quebrado
+    /// O que os montadores produzem passa no ValidaXml da sua versão; um campo quebrado
     /// reprova e é nomeado.
     /// </summary>
     public class ValidacaoTests
@@ -52,10 +52,10 @@ namespace FenmeVex.Tests
             Assert.True(V3.ValidaXml.ValidaArq(V3.ValidaXml.tpValida.NFe, nfe, out erros), erros);
             Assert.True(V3.ValidaXml.ValidaArq(V3.ValidaXml.tpValida.Lote, arq.xmlLote(nfe, 1), out erros), erros);
 
-            var z = new Zenlenex_Framework.Util.ZenlenexXml();
-            string canc = z.AssinarXML(arq.xmlEventoCancelamento(2, 35, "11222333000181", Notas.Chave, "2026-12-13T10:00:00-03:00", 1, "CANCELAMENTO POR ERRO DE DIGITACAO", "135260000000001"), cert, "infEvento");
+            var zenlenexXml = new Zenlenex_Framework.Util.ZenlenexXml();
+            string canc = zenlenexXml.AssinarXML(arq.xmlEventoCancelamento(2, 35, "11222333000181", Notas.Chave, "2026-12-13T10:00:00-03:00", 1, "CANCELAMENTO POR ERRO DE DIGITACAO", "135260000000001"), cert, "infEvento");
             Assert.True(V3.ValidaXml.ValidaArq(V3.ValidaXml.tpValida.EventoCancelamento, arq.xmlEnvEventoCancelamento(canc), out erros), erros);
-            string cce = z.AssinarXML(arq.xmlEventoCce(2, 35, "11222333000181", Notas.Chave, "2026-12-13T10:00:00-03:00", 1, "CORRECAO DO ENDERECO DE ENTREGA", arq.xRetCondUso()), cert, "infEvento");
+            string cce = zenlenexXml.AssinarXML(arq.xmlEventoCce(2, 35, "11222333000181", Notas.Chave, "2026-12-13T10:00:00-03:00", 1, "CORRECAO DO ENDERECO DE ENTREGA", arq.xRetCondUso()), cert, "infEvento");
             Assert.True(V3.ValidaXml.ValidaArq(V3.ValidaXml.tpValida.EventoCCe, arq.xmlEnvEventoCce(cce), out erros), erros);
 
             Assert.False(V3.ValidaXml.ValidaArq(V3.ValidaXml.tpValida.NFe, nfe.Replace("<NCM>61091000</NCM>", "<NCM>X</NCM>"), out erros));
