@@ -94,7 +94,7 @@ namespace FenmeVex.v200
                     xWs.Dispose();
                     // The service returns the element's inner content, so it is wrapped in a
                     // retAutNFe root to give the caller a whole document.
-                    string retorno = "<retAutNFe xmlns=\"http://www.portalfiscal.inf.br/nfe\" versao=\"2.00\">" + xResult.InnerXml.ToString() + "</retAutNFe>";
+                    string retorno = "<retAutNFe xmlns=\"http://www.portalfiscal.inf.br/nfe\" versao=\"2.00\">" + xResult.InnerXml + "</retAutNFe>";
                     string rProtocolo = string.Empty;
                     string rMotivo = string.Empty;
                     string rStatus = string.Empty;
@@ -199,7 +199,7 @@ namespace FenmeVex.v200
                     // declaration.
                     System.Xml.XmlNode xResult = xWs.nfeConsultaNF2(arqxml.DocumentElement);
                     xWs.Dispose();
-                    string retorno = xResult.InnerXml.ToString();
+                    string retorno = xResult.InnerXml;
                     // Inner content is wrapped in a retConsSitNFe root; the tags are then read
                     // from the first match in the whole reply.
                     retorno = "<retConsSitNFe xmlns=\"http://www.portalfiscal.inf.br/nfe\" versao=\"2.01\">" + retorno + "</retConsSitNFe>";
@@ -293,7 +293,7 @@ namespace FenmeVex.v200
                     // Expects xArqXml to be an envEvento document.
                     System.Xml.XmlNode xResult = xWs.nfeRecepcaoEvento(arqxml.DocumentElement);
                     xWs.Dispose();
-                    string retorno = xResult.InnerXml.ToString();
+                    string retorno = xResult.InnerXml;
                     retorno = "<retEvento xmlns=\"http://www.portalfiscal.inf.br/nfe\" versao=\"1.00\">" + retorno + "</retEvento>";
                     // Tags are read from infEvento when it exists; otherwise from the whole reply.
                     string retTagInfEvento = ZenlenexXml.RetTag(retorno, "infEvento");

@@ -60,10 +60,7 @@ namespace FenmeVex.v310 {
         y.wsNFeAutorizacaoV3.NfeAutorizacao objService = new y.wsNFeAutorizacaoV3.NfeAutorizacao();
         objService.SoapVersion = SoapProtocolVersion.Soap12;
         objService.Url = xWS;
-        // This instance is replaced on the next line. Only the value returned by
-        // RetornarCertificado is used.
-        X509Certificate2 x509cert = new X509Certificate2();
-        x509cert = objCertificado.RetornarCertificado(xCertificado);
+        X509Certificate2 x509cert = objCertificado.RetornarCertificado(xCertificado);
         // A null certificate ends the call with RetNumero 1 and an empty string, before any
         // request is sent.
         if (x509cert == null) {
@@ -96,7 +93,7 @@ namespace FenmeVex.v310 {
 
         // InnerXml drops the reply's own outer element. The wrapper on the next line puts a
         // namespaced root back, so the text forms a single document again.
-        string strRetorno = xRetorno.InnerXml.ToString();
+        string strRetorno = xRetorno.InnerXml;
         strRetorno = "<retEnviNFe xmlns=\"http://www.portalfiscal.inf.br/nfe\" versao=\"3.10\">" + strRetorno + "</retEnviNFe>";
         string xmlRetMotivo = string.Empty;
         string xmlRetRecibo = string.Empty;
@@ -153,8 +150,7 @@ namespace FenmeVex.v310 {
         y.wsNFeAutorizacaoV3.nfeCabecMsg objcabec = new y.wsNFeAutorizacaoV3.nfeCabecMsg();
         objcabec.cUF = xCUF.ToString();
         objcabec.versaoDados = "3.10";
-        X509Certificate2 x509cert = new X509Certificate2();
-        x509cert = objCertificado.RetornarCertificado(xCertificado);
+        X509Certificate2 x509cert = objCertificado.RetornarCertificado(xCertificado);
         if (x509cert == null) {
           RetNumero = 1;
           RetTexto = "Não foi Possível realizar a leitura do Certificado Digital";
@@ -181,13 +177,13 @@ namespace FenmeVex.v310 {
 
         // The protocol block is taken out first. The next step strips it from the batch text, so
         // the two documents do not repeat it.
-        string strretConsSitNFe = ZenlenexXml.RetTag(xRetorno.InnerXml.ToString(), "protNFe");
+        string strretConsSitNFe = ZenlenexXml.RetTag(xRetorno.InnerXml, "protNFe");
 
-        string strRetorno = ZenlenexXml.ReplaceTag(xRetorno.InnerXml.ToString(), "protNFe", "");
+        string strRetorno = ZenlenexXml.ReplaceTag(xRetorno.InnerXml, "protNFe", "");
         // An empty result from ReplaceTag falls back to the full reply, so retEnviNFe is never
         // built empty.
         if (string.IsNullOrEmpty(strRetorno))
-          strRetorno = xRetorno.InnerXml.ToString();
+          strRetorno = xRetorno.InnerXml;
         strRetorno = "<retEnviNFe xmlns=\"http://www.portalfiscal.inf.br/nfe\" versao=\"3.10\">" + strRetorno + "</retEnviNFe>";
 
         // protNFe is wrapped only when it was found. An empty result stays empty, and the checks
@@ -297,7 +293,7 @@ namespace FenmeVex.v310 {
 
         // The reply's inner content is re-rooted under retAutNFe so the tag lookups see one
         // document.
-        string strRetorno = "<retAutNFe xmlns=\"http://www.portalfiscal.inf.br/nfe\" versao=\"3.10\">" + xRetorno.InnerXml.ToString() + "</retAutNFe>";
+        string strRetorno = "<retAutNFe xmlns=\"http://www.portalfiscal.inf.br/nfe\" versao=\"3.10\">" + xRetorno.InnerXml + "</retAutNFe>";
 
         string xmlRetRecibo = string.Empty;
         string xmlRetMotivo = string.Empty;
@@ -392,7 +388,7 @@ namespace FenmeVex.v310 {
         XmlNode xRetorno = objService.nfeConsultaNF2(XmlAssinado.DocumentElement);
         objService.Dispose();
 
-        string strRetorno = xRetorno.InnerXml.ToString();
+        string strRetorno = xRetorno.InnerXml;
         strRetorno = "<retConsSitNFe xmlns=\"http://www.portalfiscal.inf.br/nfe\" versao=\"3.10\">" + strRetorno + "</retConsSitNFe>";
 
         // The parse result is not read. It only makes malformed reply text throw into the catch
@@ -456,8 +452,7 @@ namespace FenmeVex.v310 {
         objService.Url = xWS;
         objService.UnsafeAuthenticatedConnectionSharing = true;
         objService.AllowAutoRedirect = true;
-        X509Certificate2 x509cert = new X509Certificate2();
-        x509cert = objCertificado.RetornarCertificado(xCertificado);
+        X509Certificate2 x509cert = objCertificado.RetornarCertificado(xCertificado);
         if (x509cert == null) {
           RetNumero = 1;
           RetTexto = "Não foi Possível realizar a leitura do Certificado Digital";
@@ -478,7 +473,7 @@ namespace FenmeVex.v310 {
         objService.Dispose();
         // This reply is not wrapped in a root element, unlike the other services, so the returned
         // text is the raw inner content.
-        string strRetorno = xRetorno.InnerXml.ToString();
+        string strRetorno = xRetorno.InnerXml;
 
         string xmlRetMotivo = string.Empty;
         string xmlRetStatus = string.Empty;
@@ -537,8 +532,7 @@ namespace FenmeVex.v310 {
         objService.Url = xWS;
         objService.UnsafeAuthenticatedConnectionSharing = true;
         objService.AllowAutoRedirect = true;
-        X509Certificate2 x509cert = new X509Certificate2();
-        x509cert = objCertificado.RetornarCertificado(xCertificado);
+        X509Certificate2 x509cert = objCertificado.RetornarCertificado(xCertificado);
         if (x509cert == null) {
           RetNumero = 1;
           RetTexto = "Não foi Possível realizar a leitura do Certificado Digital";
@@ -558,7 +552,7 @@ namespace FenmeVex.v310 {
         
         XmlNode xRetorno = objService.consultaCadastro2(XmlAssinado.DocumentElement);
         objService.Dispose();
-        string strRetorno = xRetorno.InnerXml.ToString();
+        string strRetorno = xRetorno.InnerXml;
 
         // The wrapper version 2.00 matches the header sent above.
         strRetorno = "<retConsCad xmlns=\"http://www.portalfiscal.inf.br/nfe\" versao=\"2.00\">" + strRetorno + "</retConsCad>";
@@ -617,8 +611,7 @@ namespace FenmeVex.v310 {
         objService.Url = xWS;
         objService.UnsafeAuthenticatedConnectionSharing = true;
         objService.AllowAutoRedirect = true;
-        X509Certificate2 x509cert = new X509Certificate2();
-        x509cert = objCertificado.RetornarCertificado(xCertificado);
+        X509Certificate2 x509cert = objCertificado.RetornarCertificado(xCertificado);
         if (x509cert == null) {
           RetNumero = 1;
           RetTexto = "Não foi Possível realizar a leitura do Certificado Digital";
@@ -637,7 +630,7 @@ namespace FenmeVex.v310 {
 
         XmlNode xRetorno = objService.nfeRecepcaoEvento(XmlAssinado.DocumentElement);
         objService.Dispose();
-        string strRetorno = xRetorno.InnerXml.ToString();
+        string strRetorno = xRetorno.InnerXml;
         strRetorno = "<retEvento xmlns=\"http://www.portalfiscal.inf.br/nfe\" versao=\"1.00\">" + strRetorno + "</retEvento>";
 
         // The fields are read from infEvento so that a batch-level cStat does not mask the event's
@@ -709,8 +702,7 @@ namespace FenmeVex.v310 {
         objService.Url = xWS;
         objService.UnsafeAuthenticatedConnectionSharing = true;
         objService.AllowAutoRedirect = true;
-        X509Certificate2 x509cert = new X509Certificate2();
-        x509cert = objCertificado.RetornarCertificado(xCertificado);
+        X509Certificate2 x509cert = objCertificado.RetornarCertificado(xCertificado);
         if (x509cert == null) {
           RetNumero = 1;
           RetTexto = "Não foi Possível realizar a leitura do Certificado Digital";
@@ -727,7 +719,7 @@ namespace FenmeVex.v310 {
         objService.ClientCertificates.Add(x509cert);
         XmlNode xRetorno = objService.nfeDistDFeInteresse(XmlAssinado.DocumentElement);
         objService.Dispose();
-        string strRetorno = xRetorno.InnerXml.ToString();
+        string strRetorno = xRetorno.InnerXml;
 
         strRetorno = "<retDistDFeInt xmlns=\"http://www.portalfiscal.inf.br/nfe\" versao=\"1.01\">" + strRetorno + "</retDistDFeInt>";
 
@@ -800,8 +792,7 @@ namespace FenmeVex.v310 {
         objService.Url = xWS;
         objService.UnsafeAuthenticatedConnectionSharing = true;
         objService.AllowAutoRedirect = true;
-        X509Certificate2 x509cert = new X509Certificate2();
-        x509cert = objCertificado.RetornarCertificado(xCertificado);
+        X509Certificate2 x509cert = objCertificado.RetornarCertificado(xCertificado);
         if (x509cert == null) {
           RetNumero = 1;
           RetTexto = "Não foi Possível realizar a leitura do Certificado Digital";
@@ -818,7 +809,7 @@ namespace FenmeVex.v310 {
         objService.ClientCertificates.Add(x509cert);
         XmlNode xRetorno = objService.nfeDistDFeInteresse(XmlAssinado.DocumentElement);
         objService.Dispose();
-        string strRetorno = xRetorno.InnerXml.ToString();
+        string strRetorno = xRetorno.InnerXml;
 
         strRetorno = "<retDistDFeInt xmlns=\"http://www.portalfiscal.inf.br/nfe\" versao=\"1.01\">" + strRetorno + "</retDistDFeInt>";
 
@@ -885,8 +876,7 @@ namespace FenmeVex.v310 {
         objService.Url = xWS;
         objService.UnsafeAuthenticatedConnectionSharing = true;
         objService.AllowAutoRedirect = true;
-        X509Certificate2 x509cert = new X509Certificate2();
-        x509cert = objCertificado.RetornarCertificado(xCertificado);
+        X509Certificate2 x509cert = objCertificado.RetornarCertificado(xCertificado);
         if (x509cert == null) {
           RetNumero = 1;
           RetTexto = "Não foi Possível realizar a leitura do Certificado Digital";
@@ -903,7 +893,7 @@ namespace FenmeVex.v310 {
         objService.ClientCertificates.Add(x509cert);
         XmlNode xRetorno = objService.nfeDistDFeInteresse(XmlAssinado.DocumentElement);
         objService.Dispose();
-        string strRetorno = xRetorno.InnerXml.ToString();
+        string strRetorno = xRetorno.InnerXml;
 
         strRetorno = "<retDownloadNFe xmlns=\"http://www.portalfiscal.inf.br/nfe\" versao=\"1.00\">" + strRetorno + "</retDownloadNFe>";
 
@@ -970,8 +960,7 @@ namespace FenmeVex.v310 {
         objService.Url = xWS;
         objService.UnsafeAuthenticatedConnectionSharing = true;
         objService.AllowAutoRedirect = true;
-        X509Certificate2 x509cert = new X509Certificate2();
-        x509cert = objCertificado.RetornarCertificado(xCertificado);
+        X509Certificate2 x509cert = objCertificado.RetornarCertificado(xCertificado);
         if (x509cert == null) {
           RetNumero = 1;
           RetTexto = "Não foi Possível realizar a leitura do Certificado Digital";
@@ -989,7 +978,7 @@ namespace FenmeVex.v310 {
         objService.nfeCabecMsgValue = objcabec;
         XmlNode xRetorno = objService.nfeConsultaNFDest(XmlAssinado.DocumentElement);
         objService.Dispose();
-        string strRetorno = xRetorno.InnerXml.ToString();
+        string strRetorno = xRetorno.InnerXml;
         strRetorno = "<retConsNFeDest xmlns=\"http://www.portalfiscal.inf.br/nfe\" versao=\"1.01\">" + strRetorno + "</retConsNFeDest>";
         string xmlRetMotivo = string.Empty;
         string xmlRetStatus = string.Empty;
@@ -1053,8 +1042,7 @@ namespace FenmeVex.v310 {
         objService.Url = xWS;
         objService.UnsafeAuthenticatedConnectionSharing = true;
         objService.AllowAutoRedirect = true;
-        X509Certificate2 x509cert = new X509Certificate2();
-        x509cert = objCertificado.RetornarCertificado(xCertificado);
+        X509Certificate2 x509cert = objCertificado.RetornarCertificado(xCertificado);
         if (x509cert == null) {
           RetNumero = 1;
           RetTexto = "Não foi Possível realizar a leitura do Certificado Digital";
@@ -1073,7 +1061,7 @@ namespace FenmeVex.v310 {
         
         XmlNode xRetorno = objService.nfeDownloadNF(XmlAssinado.DocumentElement);
         objService.Dispose();
-        string strRetorno = xRetorno.InnerXml.ToString();
+        string strRetorno = xRetorno.InnerXml;
         strRetorno = "<retDownloadNFe xmlns=\"http://www.portalfiscal.inf.br/nfe\" versao=\"1.00\">" + strRetorno + "</retDownloadNFe>";
 
         string xmlRetMotivo = string.Empty;
@@ -1216,8 +1204,7 @@ namespace FenmeVex.v310 {
         objService.Url = xWS;
         objService.UnsafeAuthenticatedConnectionSharing = true;
         objService.AllowAutoRedirect = true;
-        X509Certificate2 x509cert = new X509Certificate2();
-        x509cert = objCertificado.RetornarCertificado(xCertificado);
+        X509Certificate2 x509cert = objCertificado.RetornarCertificado(xCertificado);
         if (x509cert == null) {
           RetNumero = 1;
           RetTexto = "Não foi Possível realizar a leitura do Certificado Digital";
@@ -1237,7 +1224,7 @@ namespace FenmeVex.v310 {
         XmlNode xRetorno = objService.nfeAutorizacaoLote(XmlAssinado.DocumentElement);
         objService.Dispose();
 
-        string strRetorno = xRetorno.InnerXml.ToString();
+        string strRetorno = xRetorno.InnerXml;
         strRetorno = "<retEnviNFe xmlns=\"http://www.portalfiscal.inf.br/nfe\" versao=\"3.10\">" + strRetorno + "</retEnviNFe>";
         string xmlRetMotivo = string.Empty;
         string xmlRetRecibo = string.Empty;
@@ -1292,8 +1279,7 @@ namespace FenmeVex.v310 {
         objService.Url = xWS;
         objService.UnsafeAuthenticatedConnectionSharing = true;
         objService.AllowAutoRedirect = true;
-        X509Certificate2 x509cert = new X509Certificate2();
-        x509cert = objCertificado.RetornarCertificado(xCertificado);
+        X509Certificate2 x509cert = objCertificado.RetornarCertificado(xCertificado);
         if (x509cert == null) {
           RetNumero = 1;
           RetTexto = "Não foi Possível realizar a leitura do Certificado Digital";
@@ -1317,11 +1303,11 @@ namespace FenmeVex.v310 {
         // The full reply is logged before parsing, so it survives a later failure.
         Log.SalvarLog("testeNFCE", xRetorno.OuterXml);
 
-        string strretConsSitNFe = ZenlenexXml.RetTag(xRetorno.InnerXml.ToString(), "protNFe");
+        string strretConsSitNFe = ZenlenexXml.RetTag(xRetorno.InnerXml, "protNFe");
 
-        string strRetorno = ZenlenexXml.ReplaceTag(xRetorno.InnerXml.ToString(), "protNFe", "");
+        string strRetorno = ZenlenexXml.ReplaceTag(xRetorno.InnerXml, "protNFe", "");
         if (string.IsNullOrEmpty(strRetorno))
-          strRetorno = xRetorno.InnerXml.ToString();
+          strRetorno = xRetorno.InnerXml;
         strRetorno = "<retEnviNFe xmlns=\"http://www.portalfiscal.inf.br/nfe\" versao=\"3.10\">" + strRetorno + "</retEnviNFe>";
 
         if (!string.IsNullOrWhiteSpace(strretConsSitNFe))
@@ -1414,7 +1400,7 @@ namespace FenmeVex.v310 {
         XmlNode xRetorno = objService.nfeRetAutorizacao(XmlAssinado.DocumentElement);
         objService.Dispose();
 
-        string strRetorno = "<retAutNFe xmlns=\"http://www.portalfiscal.inf.br/nfe\" versao=\"3.10\">" + xRetorno.InnerXml.ToString() + "</retAutNFe>";
+        string strRetorno = "<retAutNFe xmlns=\"http://www.portalfiscal.inf.br/nfe\" versao=\"3.10\">" + xRetorno.InnerXml + "</retAutNFe>";
 
         string xmlRetRecibo = string.Empty;
         string xmlRetMotivo = string.Empty;
@@ -1496,7 +1482,7 @@ namespace FenmeVex.v310 {
         XmlNode xRetorno = objService.nfeConsultaNF(XmlAssinado.DocumentElement);
         objService.Dispose();
 
-        string strRetorno = xRetorno.InnerXml.ToString();
+        string strRetorno = xRetorno.InnerXml;
 
         strRetorno = "<retConsSitNFe xmlns=\"http://www.portalfiscal.inf.br/nfe\" versao=\"3.10\">" + strRetorno + "</retConsSitNFe>";
 
@@ -1553,8 +1539,7 @@ namespace FenmeVex.v310 {
         objService.Url = xWS;
         objService.UnsafeAuthenticatedConnectionSharing = true;
         objService.AllowAutoRedirect = true;
-        X509Certificate2 x509cert = new X509Certificate2();
-        x509cert = objCertificado.RetornarCertificado(xCertificado);
+        X509Certificate2 x509cert = objCertificado.RetornarCertificado(xCertificado);
         if (x509cert == null) {
           RetNumero = 1;
           RetTexto = "Não foi Possível realizar a leitura do Certificado Digital";
@@ -1573,7 +1558,7 @@ namespace FenmeVex.v310 {
         
         XmlNode xRetorno = objService.nfeInutilizacaoNF(XmlAssinado.DocumentElement);
         objService.Dispose();
-        string strRetorno = xRetorno.InnerXml.ToString();
+        string strRetorno = xRetorno.InnerXml;
 
         string xmlRetMotivo = string.Empty;
         string xmlRetStatus = string.Empty;
@@ -1651,7 +1636,7 @@ namespace FenmeVex.v310 {
         XmlNode xRetorno = objService.nfeConsultaNF(XmlAssinado.DocumentElement);
         objService.Dispose();
 
-        string strRetorno = xRetorno.InnerXml.ToString();
+        string strRetorno = xRetorno.InnerXml;
 
         strRetorno = "<retConsSitNFe xmlns=\"http://www.portalfiscal.inf.br/nfe\" versao=\"3.10\">" + strRetorno + "</retConsSitNFe>";
 
@@ -1708,8 +1693,7 @@ namespace FenmeVex.v310 {
         objService.Url = xWS;
         objService.UnsafeAuthenticatedConnectionSharing = true;
         objService.AllowAutoRedirect = true;
-        X509Certificate2 x509cert = new X509Certificate2();
-        x509cert = objCertificado.RetornarCertificado(xCertificado);
+        X509Certificate2 x509cert = objCertificado.RetornarCertificado(xCertificado);
         if (x509cert == null) {
           RetNumero = 1;
           RetTexto = "Não foi Possível realizar a leitura do Certificado Digital";
@@ -1728,7 +1712,7 @@ namespace FenmeVex.v310 {
         
         XmlNode xRetorno = objService.nfeInutilizacaoNF(XmlAssinado.DocumentElement);
         objService.Dispose();
-        string strRetorno = xRetorno.InnerXml.ToString();
+        string strRetorno = xRetorno.InnerXml;
 
         string xmlRetMotivo = string.Empty;
         string xmlRetStatus = string.Empty;
