@@ -5,7 +5,6 @@ namespace FenmeVex.v310 {
   using Zenlenex_Framework.Util;
   using System.Linq;
   using System.Web.Services.Protocols;
-  using y = FenmeVex;
   using System.Security.Cryptography.X509Certificates;
 
   /// <summary>
@@ -54,10 +53,10 @@ namespace FenmeVex.v310 {
         XmlDocument XmlAssinado = new XmlDocument() { PreserveWhitespace = true };
         XmlAssinado.LoadXml(strXmlAssinado);
         Certificado objCertificado = new Certificado();
-        y.wsNFeAutorizacaoV3.nfeCabecMsg objcabec = new y.wsNFeAutorizacaoV3.nfeCabecMsg();
+        wsNFeAutorizacaoV3.nfeCabecMsg objcabec = new wsNFeAutorizacaoV3.nfeCabecMsg();
         objcabec.cUF = xCUF.ToString();
         objcabec.versaoDados = "3.10";
-        y.wsNFeAutorizacaoV3.NfeAutorizacao objService = new y.wsNFeAutorizacaoV3.NfeAutorizacao();
+        wsNFeAutorizacaoV3.NfeAutorizacao objService = new wsNFeAutorizacaoV3.NfeAutorizacao();
         objService.SoapVersion = SoapProtocolVersion.Soap12;
         objService.Url = xWS;
         X509Certificate2 x509cert = objCertificado.RetornarCertificado(xCertificado);
@@ -147,7 +146,7 @@ namespace FenmeVex.v310 {
         XmlDocument XmlAssinado = new XmlDocument() { PreserveWhitespace = true };
         XmlAssinado.LoadXml(strXmlAssinado);
         Certificado objCertificado = new Certificado();
-        y.wsNFeAutorizacaoV3.nfeCabecMsg objcabec = new y.wsNFeAutorizacaoV3.nfeCabecMsg();
+        wsNFeAutorizacaoV3.nfeCabecMsg objcabec = new wsNFeAutorizacaoV3.nfeCabecMsg();
         objcabec.cUF = xCUF.ToString();
         objcabec.versaoDados = "3.10";
         X509Certificate2 x509cert = objCertificado.RetornarCertificado(xCertificado);
@@ -166,7 +165,7 @@ namespace FenmeVex.v310 {
           xObservacao = "ATENÇÃO. Seu Certificado Digital expirará no dia " + dVencCert.ToString("dd/MM/yyyy");
         // Unlike the asynchronous send, this client does not set SoapVersion, so it keeps the
         // generated proxy's default.
-        y.wsNFeAutorizacaoV3.NfeAutorizacao objService = new y.wsNFeAutorizacaoV3.NfeAutorizacao {
+        wsNFeAutorizacaoV3.NfeAutorizacao objService = new wsNFeAutorizacaoV3.NfeAutorizacao {
           ClientCertificates = { x509cert },
           UnsafeAuthenticatedConnectionSharing = true,
           AllowAutoRedirect = true,
@@ -260,10 +259,10 @@ namespace FenmeVex.v310 {
         XmlDocument XmlAssinado = new XmlDocument() { PreserveWhitespace = true };
         XmlAssinado.LoadXml(xArquivoXml);
         Certificado objCertificado = new Certificado();
-        y.wsNFeRetAutorizacaoV3.nfeCabecMsg objcabec = new y.wsNFeRetAutorizacaoV3.nfeCabecMsg();
+        wsNFeRetAutorizacaoV3.nfeCabecMsg objcabec = new wsNFeRetAutorizacaoV3.nfeCabecMsg();
         objcabec.cUF = xCUF.ToString();
         objcabec.versaoDados = "3.10";
-        y.wsNFeRetAutorizacaoV3.NfeRetAutorizacao objService = new y.wsNFeRetAutorizacaoV3.NfeRetAutorizacao();
+        wsNFeRetAutorizacaoV3.NfeRetAutorizacao objService = new wsNFeRetAutorizacaoV3.NfeRetAutorizacao();
         objService.SoapVersion = SoapProtocolVersion.Soap12;
         objService.Url = xWS;
         // Lets the authenticated connection be reused across requests. AllowAutoRedirect follows
@@ -360,10 +359,10 @@ namespace FenmeVex.v310 {
         XmlDocument XmlAssinado = new XmlDocument() { PreserveWhitespace = true };
         XmlAssinado.LoadXml(xArquivoXml);
         Certificado objCertificado = new Certificado();
-        y.wsNFeConsultaV3.nfeCabecMsg objcabec = new y.wsNFeConsultaV3.nfeCabecMsg();
+        wsNFeConsultaV3.nfeCabecMsg objcabec = new wsNFeConsultaV3.nfeCabecMsg();
         objcabec.cUF = xCUF.ToString();
         objcabec.versaoDados = "3.10";
-        y.wsNFeConsultaV3.NfeConsulta2 objService = new y.wsNFeConsultaV3.NfeConsulta2();
+        wsNFeConsultaV3.NfeConsulta2 objService = new wsNFeConsultaV3.NfeConsulta2();
         objService.SoapVersion = SoapProtocolVersion.Soap12;
         objService.Url = xWS;
         objService.UnsafeAuthenticatedConnectionSharing = true;
@@ -444,10 +443,10 @@ namespace FenmeVex.v310 {
         XmlDocument XmlAssinado = new XmlDocument() { PreserveWhitespace = true };
         XmlAssinado.LoadXml(strXmlAssinado);
         Certificado objCertificado = new Certificado();
-        y.wsNFeInutilizacaoV3.nfeCabecMsg objcabec = new y.wsNFeInutilizacaoV3.nfeCabecMsg();
+        wsNFeInutilizacaoV3.nfeCabecMsg objcabec = new wsNFeInutilizacaoV3.nfeCabecMsg();
         objcabec.cUF = xCUF.ToString();
         objcabec.versaoDados = "3.10";
-        y.wsNFeInutilizacaoV3.NfeInutilizacao2 objService = new y.wsNFeInutilizacaoV3.NfeInutilizacao2();
+        wsNFeInutilizacaoV3.NfeInutilizacao2 objService = new wsNFeInutilizacaoV3.NfeInutilizacao2();
         objService.SoapVersion = SoapProtocolVersion.Soap12;
         objService.Url = xWS;
         objService.UnsafeAuthenticatedConnectionSharing = true;
@@ -523,11 +522,11 @@ namespace FenmeVex.v310 {
         XmlDocument XmlAssinado = new XmlDocument() { PreserveWhitespace = true };
         XmlAssinado.LoadXml(strXmlAssinado);
         Certificado objCertificado = new Certificado();
-        y.wsNFeConsultaCadastroV3.nfeCabecMsg objcabec = new y.wsNFeConsultaCadastroV3.nfeCabecMsg();
+        wsNFeConsultaCadastroV3.nfeCabecMsg objcabec = new wsNFeConsultaCadastroV3.nfeCabecMsg();
         objcabec.cUF = xCUF.ToString();
         // The header version must match the layout version of the consultation request.
         objcabec.versaoDados = "2.00";
-        y.wsNFeConsultaCadastroV3.CadConsultaCadastro2 objService = new y.wsNFeConsultaCadastroV3.CadConsultaCadastro2();
+        wsNFeConsultaCadastroV3.CadConsultaCadastro2 objService = new wsNFeConsultaCadastroV3.CadConsultaCadastro2();
         objService.SoapVersion = SoapProtocolVersion.Soap12;
         objService.Url = xWS;
         objService.UnsafeAuthenticatedConnectionSharing = true;
@@ -602,11 +601,11 @@ namespace FenmeVex.v310 {
         XmlDocument XmlAssinado = new XmlDocument() { PreserveWhitespace = true };
         XmlAssinado.LoadXml(strXmlAssinado);
         Certificado objCertificado = new Certificado();
-        y.wsNFeRecepcaoEventoV3.nfeCabecMsg objcabec = new y.wsNFeRecepcaoEventoV3.nfeCabecMsg();
+        wsNFeRecepcaoEventoV3.nfeCabecMsg objcabec = new wsNFeRecepcaoEventoV3.nfeCabecMsg();
         objcabec.cUF = xCUF.ToString();
         // Events use header version 1.00.
         objcabec.versaoDados = "1.00";
-        y.wsNFeRecepcaoEventoV3.RecepcaoEvento objService = new y.wsNFeRecepcaoEventoV3.RecepcaoEvento();
+        wsNFeRecepcaoEventoV3.RecepcaoEvento objService = new wsNFeRecepcaoEventoV3.RecepcaoEvento();
         objService.SoapVersion = SoapProtocolVersion.Soap12;
         objService.Url = xWS;
         objService.UnsafeAuthenticatedConnectionSharing = true;
@@ -694,10 +693,10 @@ namespace FenmeVex.v310 {
         XmlAssinado.LoadXml(strXmlAssinado);
         Certificado objCertificado = new Certificado();
         // This header is built but never attached to the service, so the request goes without it.
-        y.wsNFeConsultaNFDestV3.nfeCabecMsg objcabec = new y.wsNFeConsultaNFDestV3.nfeCabecMsg();
+        wsNFeConsultaNFDestV3.nfeCabecMsg objcabec = new wsNFeConsultaNFDestV3.nfeCabecMsg();
         objcabec.cUF = xCUF.ToString();
         objcabec.versaoDados = "1.01";
-        y.wsNFeDistribuicaoDFe.NFeDistribuicaoDFe objService = new y.wsNFeDistribuicaoDFe.NFeDistribuicaoDFe();
+        wsNFeDistribuicaoDFe.NFeDistribuicaoDFe objService = new wsNFeDistribuicaoDFe.NFeDistribuicaoDFe();
         objService.SoapVersion = SoapProtocolVersion.Soap12;
         objService.Url = xWS;
         objService.UnsafeAuthenticatedConnectionSharing = true;
@@ -784,10 +783,10 @@ namespace FenmeVex.v310 {
         XmlDocument XmlAssinado = new XmlDocument() { PreserveWhitespace = true };
         XmlAssinado.LoadXml(strXmlAssinado);
         Certificado objCertificado = new Certificado();
-        y.wsNFeConsultaNFDestV3.nfeCabecMsg objcabec = new y.wsNFeConsultaNFDestV3.nfeCabecMsg();
+        wsNFeConsultaNFDestV3.nfeCabecMsg objcabec = new wsNFeConsultaNFDestV3.nfeCabecMsg();
         objcabec.cUF = xCUF.ToString();
         objcabec.versaoDados = "1.01";
-        y.wsNFeDistribuicaoDFe.NFeDistribuicaoDFe objService = new y.wsNFeDistribuicaoDFe.NFeDistribuicaoDFe();
+        wsNFeDistribuicaoDFe.NFeDistribuicaoDFe objService = new wsNFeDistribuicaoDFe.NFeDistribuicaoDFe();
         objService.SoapVersion = SoapProtocolVersion.Soap12;
         objService.Url = xWS;
         objService.UnsafeAuthenticatedConnectionSharing = true;
@@ -868,10 +867,10 @@ namespace FenmeVex.v310 {
         XmlDocument XmlAssinado = new XmlDocument() { PreserveWhitespace = true };
         XmlAssinado.LoadXml(strXmlAssinado);
         Certificado objCertificado = new Certificado();
-        y.wsNFeDownloadNFV3.nfeCabecMsg objcabec = new y.wsNFeDownloadNFV3.nfeCabecMsg();
+        wsNFeDownloadNFV3.nfeCabecMsg objcabec = new wsNFeDownloadNFV3.nfeCabecMsg();
         objcabec.cUF = xCUF.ToString();
         objcabec.versaoDados = "1.00";
-        y.wsNFeDistribuicaoDFe.NFeDistribuicaoDFe objService = new y.wsNFeDistribuicaoDFe.NFeDistribuicaoDFe();
+        wsNFeDistribuicaoDFe.NFeDistribuicaoDFe objService = new wsNFeDistribuicaoDFe.NFeDistribuicaoDFe();
         objService.SoapVersion = SoapProtocolVersion.Soap12;
         objService.Url = xWS;
         objService.UnsafeAuthenticatedConnectionSharing = true;
@@ -952,10 +951,10 @@ namespace FenmeVex.v310 {
         XmlDocument XmlAssinado = new XmlDocument() { PreserveWhitespace = true };
         XmlAssinado.LoadXml(strXmlAssinado);
         Certificado objCertificado = new Certificado();
-        y.wsNFeConsultaNFDestV3.nfeCabecMsg objcabec = new y.wsNFeConsultaNFDestV3.nfeCabecMsg();
+        wsNFeConsultaNFDestV3.nfeCabecMsg objcabec = new wsNFeConsultaNFDestV3.nfeCabecMsg();
         objcabec.cUF = xCUF.ToString();
         objcabec.versaoDados = "1.01";
-        y.wsNFeConsultaNFDestV3.NFeConsultaDest objService = new y.wsNFeConsultaNFDestV3.NFeConsultaDest();
+        wsNFeConsultaNFDestV3.NFeConsultaDest objService = new wsNFeConsultaNFDestV3.NFeConsultaDest();
         objService.SoapVersion = SoapProtocolVersion.Soap12;
         objService.Url = xWS;
         objService.UnsafeAuthenticatedConnectionSharing = true;
@@ -1034,10 +1033,10 @@ namespace FenmeVex.v310 {
         XmlDocument XmlAssinado = new XmlDocument() { PreserveWhitespace = true };
         XmlAssinado.LoadXml(strXmlAssinado);
         Certificado objCertificado = new Certificado();
-        y.wsNFeDownloadNFV3.nfeCabecMsg objcabec = new y.wsNFeDownloadNFV3.nfeCabecMsg();
+        wsNFeDownloadNFV3.nfeCabecMsg objcabec = new wsNFeDownloadNFV3.nfeCabecMsg();
         objcabec.cUF = xCUF.ToString();
         objcabec.versaoDados = "1.00";
-        y.wsNFeDownloadNFV3.NfeDownloadNF objService = new y.wsNFeDownloadNFV3.NfeDownloadNF();
+        wsNFeDownloadNFV3.NfeDownloadNF objService = new wsNFeDownloadNFV3.NfeDownloadNF();
         objService.SoapVersion = SoapProtocolVersion.Soap12;
         objService.Url = xWS;
         objService.UnsafeAuthenticatedConnectionSharing = true;
@@ -1131,10 +1130,10 @@ namespace FenmeVex.v310 {
         string strXmlAssinado = xArqXml;
         XmlDocument XmlAssinado = new XmlDocument() { PreserveWhitespace = true };
         XmlAssinado.LoadXml(strXmlAssinado);
-        y.wsNFeStatusServicoV3.nfeCabecMsg objcabec = new y.wsNFeStatusServicoV3.nfeCabecMsg();
+        wsNFeStatusServicoV3.nfeCabecMsg objcabec = new wsNFeStatusServicoV3.nfeCabecMsg();
         objcabec.cUF = xCUF.ToString();
         objcabec.versaoDados = "3.10";
-        y.wsNFeStatusServicoV3.NfeStatusServico2 objService = new y.wsNFeStatusServicoV3.NfeStatusServico2();
+        wsNFeStatusServicoV3.NfeStatusServico2 objService = new wsNFeStatusServicoV3.NfeStatusServico2();
         objService.SoapVersion = SoapProtocolVersion.Soap12;
         objService.Url = xWS;
         objService.UnsafeAuthenticatedConnectionSharing = true;
@@ -1196,10 +1195,10 @@ namespace FenmeVex.v310 {
         XmlDocument XmlAssinado = new XmlDocument() { PreserveWhitespace = true };
         XmlAssinado.LoadXml(strXmlAssinado);
         Certificado objCertificado = new Certificado();
-        y.wsNFeAutorizacaoPR.nfeCabecMsg objcabec = new y.wsNFeAutorizacaoPR.nfeCabecMsg();
+        wsNFeAutorizacaoPR.nfeCabecMsg objcabec = new wsNFeAutorizacaoPR.nfeCabecMsg();
         objcabec.cUF = xCUF.ToString();
         objcabec.versaoDados = "3.10";
-        y.wsNFeAutorizacaoPR.NfeAutorizacao3 objService = new y.wsNFeAutorizacaoPR.NfeAutorizacao3();
+        wsNFeAutorizacaoPR.NfeAutorizacao3 objService = new wsNFeAutorizacaoPR.NfeAutorizacao3();
         objService.SoapVersion = SoapProtocolVersion.Soap12;
         objService.Url = xWS;
         objService.UnsafeAuthenticatedConnectionSharing = true;
@@ -1271,10 +1270,10 @@ namespace FenmeVex.v310 {
         XmlDocument XmlAssinado = new XmlDocument() { PreserveWhitespace = true };
         XmlAssinado.LoadXml(strXmlAssinado);
         Certificado objCertificado = new Certificado();
-        y.wsNFeAutorizacaoPR.nfeCabecMsg objcabec = new y.wsNFeAutorizacaoPR.nfeCabecMsg();
+        wsNFeAutorizacaoPR.nfeCabecMsg objcabec = new wsNFeAutorizacaoPR.nfeCabecMsg();
         objcabec.cUF = xCUF.ToString();
         objcabec.versaoDados = "3.10";
-        y.wsNFeAutorizacaoPR.NfeAutorizacao3 objService = new y.wsNFeAutorizacaoPR.NfeAutorizacao3();
+        wsNFeAutorizacaoPR.NfeAutorizacao3 objService = new wsNFeAutorizacaoPR.NfeAutorizacao3();
         objService.SoapVersion = SoapProtocolVersion.Soap12;
         objService.Url = xWS;
         objService.UnsafeAuthenticatedConnectionSharing = true;
@@ -1372,10 +1371,10 @@ namespace FenmeVex.v310 {
         XmlDocument XmlAssinado = new XmlDocument() { PreserveWhitespace = true };
         XmlAssinado.LoadXml(xArquivoXml);
         Certificado objCertificado = new Certificado();
-        y.wsNFeRetAutorizacaoPR.nfeCabecMsg objcabec = new y.wsNFeRetAutorizacaoPR.nfeCabecMsg();
+        wsNFeRetAutorizacaoPR.nfeCabecMsg objcabec = new wsNFeRetAutorizacaoPR.nfeCabecMsg();
         objcabec.cUF = xCUF.ToString();
         objcabec.versaoDados = "3.10";
-        y.wsNFeRetAutorizacaoPR.NfeRetAutorizacao3 objService = new y.wsNFeRetAutorizacaoPR.NfeRetAutorizacao3();
+        wsNFeRetAutorizacaoPR.NfeRetAutorizacao3 objService = new wsNFeRetAutorizacaoPR.NfeRetAutorizacao3();
         objService.SoapVersion = SoapProtocolVersion.Soap12;
         objService.Url = xWS;
         objService.UnsafeAuthenticatedConnectionSharing = true;
@@ -1454,10 +1453,10 @@ namespace FenmeVex.v310 {
         XmlDocument XmlAssinado = new XmlDocument() { PreserveWhitespace = true };
         XmlAssinado.LoadXml(xArquivoXml);
         Certificado objCertificado = new Certificado();
-        y.wsNFeConsultaPR.nfeCabecMsg objcabec = new y.wsNFeConsultaPR.nfeCabecMsg();
+        wsNFeConsultaPR.nfeCabecMsg objcabec = new wsNFeConsultaPR.nfeCabecMsg();
         objcabec.cUF = xCUF.ToString();
         objcabec.versaoDados = "3.10";
-        y.wsNFeConsultaPR.NfeConsulta3 objService = new y.wsNFeConsultaPR.NfeConsulta3();
+        wsNFeConsultaPR.NfeConsulta3 objService = new wsNFeConsultaPR.NfeConsulta3();
         objService.SoapVersion = SoapProtocolVersion.Soap12;
         objService.Url = xWS;
         objService.UnsafeAuthenticatedConnectionSharing = true;
@@ -1531,10 +1530,10 @@ namespace FenmeVex.v310 {
         XmlDocument XmlAssinado = new XmlDocument() { PreserveWhitespace = true };
         XmlAssinado.LoadXml(strXmlAssinado);
         Certificado objCertificado = new Certificado();
-        y.wsNFeInutilizacaoPR.nfeCabecMsg objcabec = new y.wsNFeInutilizacaoPR.nfeCabecMsg();
+        wsNFeInutilizacaoPR.nfeCabecMsg objcabec = new wsNFeInutilizacaoPR.nfeCabecMsg();
         objcabec.cUF = xCUF.ToString();
         objcabec.versaoDados = "3.10";
-        y.wsNFeInutilizacaoPR.NfeInutilizacao3 objService = new y.wsNFeInutilizacaoPR.NfeInutilizacao3();
+        wsNFeInutilizacaoPR.NfeInutilizacao3 objService = new wsNFeInutilizacaoPR.NfeInutilizacao3();
         objService.SoapVersion = SoapProtocolVersion.Soap12;
         objService.Url = xWS;
         objService.UnsafeAuthenticatedConnectionSharing = true;
@@ -1608,10 +1607,10 @@ namespace FenmeVex.v310 {
         XmlDocument XmlAssinado = new XmlDocument() { PreserveWhitespace = true };
         XmlAssinado.LoadXml(xArquivoXml);
         Certificado objCertificado = new Certificado();
-        y.wsNFeConsultaBA.nfeCabecMsg objcabec = new y.wsNFeConsultaBA.nfeCabecMsg();
+        wsNFeConsultaBA.nfeCabecMsg objcabec = new wsNFeConsultaBA.nfeCabecMsg();
         objcabec.cUF = xCUF.ToString();
         objcabec.versaoDados = "3.10";
-        y.wsNFeConsultaBA.NfeConsulta objService = new y.wsNFeConsultaBA.NfeConsulta();
+        wsNFeConsultaBA.NfeConsulta objService = new wsNFeConsultaBA.NfeConsulta();
         objService.SoapVersion = SoapProtocolVersion.Soap12;
         objService.Url = xWS;
         objService.UnsafeAuthenticatedConnectionSharing = true;
@@ -1685,10 +1684,10 @@ namespace FenmeVex.v310 {
         XmlDocument XmlAssinado = new XmlDocument() { PreserveWhitespace = true };
         XmlAssinado.LoadXml(strXmlAssinado);
         Certificado objCertificado = new Certificado();
-        y.wsNFeInutilizacaoBA.nfeCabecMsg objcabec = new y.wsNFeInutilizacaoBA.nfeCabecMsg();
+        wsNFeInutilizacaoBA.nfeCabecMsg objcabec = new wsNFeInutilizacaoBA.nfeCabecMsg();
         objcabec.cUF = xCUF.ToString();
         objcabec.versaoDados = "3.10";
-        y.wsNFeInutilizacaoBA.NfeInutilizacao objService = new y.wsNFeInutilizacaoBA.NfeInutilizacao();
+        wsNFeInutilizacaoBA.NfeInutilizacao objService = new wsNFeInutilizacaoBA.NfeInutilizacao();
         objService.SoapVersion = SoapProtocolVersion.Soap12;
         objService.Url = xWS;
         objService.UnsafeAuthenticatedConnectionSharing = true;
