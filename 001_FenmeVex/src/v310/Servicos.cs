@@ -294,13 +294,13 @@ namespace FenmeVex.v310 {
         // document.
         string strRetorno = "<retAutNFe xmlns=\"http://www.portalfiscal.inf.br/nfe\" versao=\"3.10\">" + xRetorno.InnerXml + "</retAutNFe>";
 
-        string xmlRetRecibo = string.Empty;
+        string xmlRetProtocolo = string.Empty;
         string xmlRetMotivo = string.Empty;
         string xmlRetStatus = string.Empty;
         string xmlRetData = string.Empty;
         // nProt is read from the start of the text. In a batch with several protocols, only the
         // first one found is returned.
-        xmlRetRecibo = ZenlenexXml.RetTag(strRetorno, "nProt");
+        xmlRetProtocolo = ZenlenexXml.RetTag(strRetorno, "nProt");
         // A batch-level cStat and xMotivo come before the protocol block. Searching from the first
         // infProt makes these fields report the document's own status, not the batch's.
         if (strRetorno.IndexOf("infProt") >= 0) {
@@ -314,7 +314,7 @@ namespace FenmeVex.v310 {
         xmlRetData = ZenlenexXml.RetTag(strRetorno, "dhRecbto");
 
         // Here the outputs are passed 500 to Converte.CString, while the other methods pass 100.
-        xProtocolo = Converte.CString(xmlRetRecibo, 500);
+        xProtocolo = Converte.CString(xmlRetProtocolo, 500);
         xMotivo = Converte.CString(xmlRetMotivo, 500);
         xStatus = Converte.CString(xmlRetStatus, 500);
         xData = Converte.CString(xmlRetData, 500);
@@ -1401,11 +1401,11 @@ namespace FenmeVex.v310 {
 
         string strRetorno = "<retAutNFe xmlns=\"http://www.portalfiscal.inf.br/nfe\" versao=\"3.10\">" + xRetorno.InnerXml + "</retAutNFe>";
 
-        string xmlRetRecibo = string.Empty;
+        string xmlRetProtocolo = string.Empty;
         string xmlRetMotivo = string.Empty;
         string xmlRetStatus = string.Empty;
         string xmlRetData = string.Empty;
-        xmlRetRecibo = ZenlenexXml.RetTag(strRetorno, "nProt");
+        xmlRetProtocolo = ZenlenexXml.RetTag(strRetorno, "nProt");
         // As in the common version, the search starts at infProt so the document status wins over
         // the batch status.
         if (strRetorno.IndexOf("infProt") >= 0) {
@@ -1417,7 +1417,7 @@ namespace FenmeVex.v310 {
         }
         xmlRetData = ZenlenexXml.RetTag(strRetorno, "dhRecbto");
 
-        xProtocolo = Converte.CString(xmlRetRecibo, 500);
+        xProtocolo = Converte.CString(xmlRetProtocolo, 500);
         xMotivo = Converte.CString(xmlRetMotivo, 500);
         xStatus = Converte.CString(xmlRetStatus, 500);
         xData = Converte.CString(xmlRetData, 500);
