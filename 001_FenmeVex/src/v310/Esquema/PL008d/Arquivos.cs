@@ -45,7 +45,7 @@ namespace FenmeVex.v310.Esquema.PL008d
                 // Lendo a suposta nota linha a linha, passando caractere de quebra e linha como separador
                 string[] linhasNota = xArquivoTextoNFe.Split(new[] { "\r\n", "\n", Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
                 // Variavel para Verificar se S suposta Nota é realmente uma nota
-                bool erroLayout = false;
+                bool layoutValido = false;
                 // Variáveis de Classe Multi-Chamada
                 var classeIde = new Ide();
                 var classeEmit = new Emit();
@@ -132,9 +132,8 @@ namespace FenmeVex.v310.Esquema.PL008d
                             if (dadosLinha.Length > 21) { classeIde.Ide_verProc = Converte.CString(dadosLinha[21]); }
                             if (dadosLinha.Length > 22) { classeIde.Ide_dhCont = Converte.CDateNullable(dadosLinha[22]); }
                             if (dadosLinha.Length > 23) { classeIde.Ide_xJust = Converte.CString(dadosLinha[23]); }
-                            // The flag is misnamed. It becomes true only when a "B" line is seen,
-                            // and its absence is what marks the input as not being an invoice.
-                            erroLayout = true;
+                            // Only a "B" line marks the input as an invoice.
+                            layoutValido = true;
                             break;
                         case "BA02": // Identificação da NF-e referenciada
                             classeNFRef = new NFRef();
@@ -867,7 +866,7 @@ namespace FenmeVex.v310.Esquema.PL008d
 
                 // This rejects any input that never had a "B" line, even if it had other valid
                 // records.
-                if (!erroLayout)
+                if (!layoutValido)
                 {
                     throw new Exception("O arquivo não é uma nota fiscal válida");
                 }
