@@ -129,7 +129,6 @@ namespace FenmeVex.v400.Esquema
                     xDescSchema = "PL009v3";
 
                 string nomeEsquema = "FenmeVex.v400.Esquema." + xDescSchema + ".";
-                XmlSchema xsd = new XmlSchema();
                 XmlSchemaSet schemaSet = new XmlSchemaSet();
 
                 // The distribution schemas are built without the signature schema; every other
