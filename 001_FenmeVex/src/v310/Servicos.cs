@@ -47,11 +47,10 @@ namespace FenmeVex.v310 {
       try {
         // The text is passed exactly as given. Any change made here after signing would break the
         // signature.
-        string strXmlAssinado = xArquivoXml; //"<NFe enviado>"
         // PreserveWhitespace keeps the loaded document byte for byte. Reformatting signed XML
         // would change the digest the service checks.
         XmlDocument XmlAssinado = new XmlDocument() { PreserveWhitespace = true };
-        XmlAssinado.LoadXml(strXmlAssinado);
+        XmlAssinado.LoadXml(xArquivoXml);
         Certificado objCertificado = new Certificado();
         wsNFeAutorizacaoV3.nfeCabecMsg objcabec = new wsNFeAutorizacaoV3.nfeCabecMsg();
         objcabec.cUF = xCUF.ToString();
@@ -142,9 +141,8 @@ namespace FenmeVex.v310 {
       xRetArqXmlEnvio = string.Empty;
       try {
         // The input text must stay exactly as signed. See the note on PreserveWhitespace.
-        string strXmlAssinado = xArquivoXml; //"<NFe enviado>"
         XmlDocument XmlAssinado = new XmlDocument() { PreserveWhitespace = true };
-        XmlAssinado.LoadXml(strXmlAssinado);
+        XmlAssinado.LoadXml(xArquivoXml);
         Certificado objCertificado = new Certificado();
         wsNFeAutorizacaoV3.nfeCabecMsg objcabec = new wsNFeAutorizacaoV3.nfeCabecMsg();
         objcabec.cUF = xCUF.ToString();
@@ -439,9 +437,8 @@ namespace FenmeVex.v310 {
       xData = string.Empty;
       xObservacao = string.Empty;
       try {
-        string strXmlAssinado = xArqXml; //"<NFe enviado>"
         XmlDocument XmlAssinado = new XmlDocument() { PreserveWhitespace = true };
-        XmlAssinado.LoadXml(strXmlAssinado);
+        XmlAssinado.LoadXml(xArqXml);
         Certificado objCertificado = new Certificado();
         wsNFeInutilizacaoV3.nfeCabecMsg objcabec = new wsNFeInutilizacaoV3.nfeCabecMsg();
         objcabec.cUF = xCUF.ToString();
@@ -518,9 +515,8 @@ namespace FenmeVex.v310 {
       xData = string.Empty;
       xObservacao = string.Empty;
       try {
-        string strXmlAssinado = xArqXml; //"<NFe enviado>"
         XmlDocument XmlAssinado = new XmlDocument() { PreserveWhitespace = true };
-        XmlAssinado.LoadXml(strXmlAssinado);
+        XmlAssinado.LoadXml(xArqXml);
         Certificado objCertificado = new Certificado();
         wsNFeConsultaCadastroV3.nfeCabecMsg objcabec = new wsNFeConsultaCadastroV3.nfeCabecMsg();
         objcabec.cUF = xCUF.ToString();
@@ -597,9 +593,8 @@ namespace FenmeVex.v310 {
       xProtocolo = string.Empty;
       xObservacao = string.Empty;
       try {
-        string strXmlAssinado = xArqXml; //"<NFe enviado>"
         XmlDocument XmlAssinado = new XmlDocument() { PreserveWhitespace = true };
-        XmlAssinado.LoadXml(strXmlAssinado);
+        XmlAssinado.LoadXml(xArqXml);
         Certificado objCertificado = new Certificado();
         wsNFeRecepcaoEventoV3.nfeCabecMsg objcabec = new wsNFeRecepcaoEventoV3.nfeCabecMsg();
         objcabec.cUF = xCUF.ToString();
@@ -688,9 +683,8 @@ namespace FenmeVex.v310 {
       xUltNSU = 0L;
       xObservacao = string.Empty;
       try {
-        string strXmlAssinado = xArqXml;
         XmlDocument XmlAssinado = new XmlDocument() { PreserveWhitespace = true };
-        XmlAssinado.LoadXml(strXmlAssinado);
+        XmlAssinado.LoadXml(xArqXml);
         Certificado objCertificado = new Certificado();
         // This header is built but never attached to the service, so the request goes without it.
         wsNFeConsultaNFDestV3.nfeCabecMsg objcabec = new wsNFeConsultaNFDestV3.nfeCabecMsg();
@@ -779,9 +773,8 @@ namespace FenmeVex.v310 {
       xIndCont = 0;
       xObservacao = string.Empty;
       try {
-        string strXmlAssinado = xArqXml;
         XmlDocument XmlAssinado = new XmlDocument() { PreserveWhitespace = true };
-        XmlAssinado.LoadXml(strXmlAssinado);
+        XmlAssinado.LoadXml(xArqXml);
         Certificado objCertificado = new Certificado();
         wsNFeConsultaNFDestV3.nfeCabecMsg objcabec = new wsNFeConsultaNFDestV3.nfeCabecMsg();
         objcabec.cUF = xCUF.ToString();
@@ -863,9 +856,8 @@ namespace FenmeVex.v310 {
       xData = string.Empty;
       xObservacao = string.Empty;
       try {
-        string strXmlAssinado = xArqXml;
         XmlDocument XmlAssinado = new XmlDocument() { PreserveWhitespace = true };
-        XmlAssinado.LoadXml(strXmlAssinado);
+        XmlAssinado.LoadXml(xArqXml);
         Certificado objCertificado = new Certificado();
         wsNFeDownloadNFV3.nfeCabecMsg objcabec = new wsNFeDownloadNFV3.nfeCabecMsg();
         objcabec.cUF = xCUF.ToString();
@@ -947,9 +939,8 @@ namespace FenmeVex.v310 {
       xUltNSU = "0";
       xObservacao = string.Empty;
       try {
-        string strXmlAssinado = xArqXml;
         XmlDocument XmlAssinado = new XmlDocument() { PreserveWhitespace = true };
-        XmlAssinado.LoadXml(strXmlAssinado);
+        XmlAssinado.LoadXml(xArqXml);
         Certificado objCertificado = new Certificado();
         wsNFeConsultaNFDestV3.nfeCabecMsg objcabec = new wsNFeConsultaNFDestV3.nfeCabecMsg();
         objcabec.cUF = xCUF.ToString();
@@ -1029,9 +1020,8 @@ namespace FenmeVex.v310 {
       xData = string.Empty;
       xObservacao = string.Empty;
       try {
-        string strXmlAssinado = xArqXml; //"<NFe enviado>"
         XmlDocument XmlAssinado = new XmlDocument() { PreserveWhitespace = true };
-        XmlAssinado.LoadXml(strXmlAssinado);
+        XmlAssinado.LoadXml(xArqXml);
         Certificado objCertificado = new Certificado();
         wsNFeDownloadNFV3.nfeCabecMsg objcabec = new wsNFeDownloadNFV3.nfeCabecMsg();
         objcabec.cUF = xCUF.ToString();
@@ -1127,9 +1117,8 @@ namespace FenmeVex.v310 {
       RetNumero = 0;
       RetTexto = string.Empty;
       try {
-        string strXmlAssinado = xArqXml;
         XmlDocument XmlAssinado = new XmlDocument() { PreserveWhitespace = true };
-        XmlAssinado.LoadXml(strXmlAssinado);
+        XmlAssinado.LoadXml(xArqXml);
         wsNFeStatusServicoV3.nfeCabecMsg objcabec = new wsNFeStatusServicoV3.nfeCabecMsg();
         objcabec.cUF = xCUF.ToString();
         objcabec.versaoDados = "3.10";
@@ -1191,9 +1180,8 @@ namespace FenmeVex.v310 {
       xObservacao = string.Empty;
       xRecibo = string.Empty;
       try {
-        string strXmlAssinado = xArquivoXml; //"<NFe enviado>"
         XmlDocument XmlAssinado = new XmlDocument() { PreserveWhitespace = true };
-        XmlAssinado.LoadXml(strXmlAssinado);
+        XmlAssinado.LoadXml(xArquivoXml);
         Certificado objCertificado = new Certificado();
         wsNFeAutorizacaoPR.nfeCabecMsg objcabec = new wsNFeAutorizacaoPR.nfeCabecMsg();
         objcabec.cUF = xCUF.ToString();
@@ -1266,9 +1254,8 @@ namespace FenmeVex.v310 {
       xData = string.Empty;
       xRetArqXmlEnvio = string.Empty;
       try {
-        string strXmlAssinado = xArquivoXml; //"<NFe enviado>"
         XmlDocument XmlAssinado = new XmlDocument() { PreserveWhitespace = true };
-        XmlAssinado.LoadXml(strXmlAssinado);
+        XmlAssinado.LoadXml(xArquivoXml);
         Certificado objCertificado = new Certificado();
         wsNFeAutorizacaoPR.nfeCabecMsg objcabec = new wsNFeAutorizacaoPR.nfeCabecMsg();
         objcabec.cUF = xCUF.ToString();
@@ -1526,9 +1513,8 @@ namespace FenmeVex.v310 {
       xData = string.Empty;
       xObservacao = string.Empty;
       try {
-        string strXmlAssinado = xArqXml; //"<NFe enviado>"
         XmlDocument XmlAssinado = new XmlDocument() { PreserveWhitespace = true };
-        XmlAssinado.LoadXml(strXmlAssinado);
+        XmlAssinado.LoadXml(xArqXml);
         Certificado objCertificado = new Certificado();
         wsNFeInutilizacaoPR.nfeCabecMsg objcabec = new wsNFeInutilizacaoPR.nfeCabecMsg();
         objcabec.cUF = xCUF.ToString();
@@ -1680,9 +1666,8 @@ namespace FenmeVex.v310 {
       xData = string.Empty;
       xObservacao = string.Empty;
       try {
-        string strXmlAssinado = xArqXml; //"<NFe enviado>"
         XmlDocument XmlAssinado = new XmlDocument() { PreserveWhitespace = true };
-        XmlAssinado.LoadXml(strXmlAssinado);
+        XmlAssinado.LoadXml(xArqXml);
         Certificado objCertificado = new Certificado();
         wsNFeInutilizacaoBA.nfeCabecMsg objcabec = new wsNFeInutilizacaoBA.nfeCabecMsg();
         objcabec.cUF = xCUF.ToString();
