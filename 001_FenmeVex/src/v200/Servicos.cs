@@ -49,7 +49,7 @@ namespace FenmeVex.v200
                 // Throws on malformed XML; the catch below turns that into RetNumero = 1 and an
                 // empty return.
                 arqxml.LoadXml(xArquivoXml);
-                Certificado x509 = new Certificado();
+                Certificado objCertificado = new Certificado();
                 wsNFeRetAutorizacaoV3.nfeCabecMsg xCab = new wsNFeRetAutorizacaoV3.nfeCabecMsg();
                 xCab.cUF = xCUF.ToString();
                 // Header data version must match the versao attribute of the consReciNFe root
@@ -60,7 +60,7 @@ namespace FenmeVex.v200
                 xWs.Url = xWS;
                 // Null when the certificate cannot be read; that case returns without calling the
                 // service.
-                X509Certificate2 certificado = x509.RetornarCertificado(xCertificado);
+                X509Certificate2 certificado = objCertificado.RetornarCertificado(xCertificado);
                 if (certificado == null)
                 {
                     RetNumero = 1;
@@ -163,7 +163,7 @@ namespace FenmeVex.v200
                 XmlDocument arqxml = new XmlDocument();
                 arqxml.PreserveWhitespace = true;
                 arqxml.LoadXml(xArquivoXml);
-                Certificado x509 = new Certificado();
+                Certificado objCertificado = new Certificado();
                 wsNFeConsultaV3.nfeCabecMsg xCab = new wsNFeConsultaV3.nfeCabecMsg();
                 xCab.cUF = xCUF.ToString();
                 // Status query uses data version 2.01, not 2.00, and it must match the consSitNFe
@@ -172,7 +172,7 @@ namespace FenmeVex.v200
                 using wsNFeConsultaV3.NfeConsulta2 xWs = new wsNFeConsultaV3.NfeConsulta2();
                 xWs.SoapVersion = System.Web.Services.Protocols.SoapProtocolVersion.Soap12;
                 xWs.Url = xWS;
-                X509Certificate2 certificado = x509.RetornarCertificado(xCertificado);
+                X509Certificate2 certificado = objCertificado.RetornarCertificado(xCertificado);
                 if (certificado == null)
                 {
                     RetNumero = 1;
@@ -258,7 +258,7 @@ namespace FenmeVex.v200
                 XmlDocument arqxml = new XmlDocument();
                 arqxml.PreserveWhitespace = true;
                 arqxml.LoadXml(xArquivoXml);
-                Certificado x509 = new Certificado();
+                Certificado objCertificado = new Certificado();
                 wsNFeRecepcaoEventoV3.nfeCabecMsg xCab = new wsNFeRecepcaoEventoV3.nfeCabecMsg();
                 xCab.cUF = xCUF.ToString();
                 // Events use data version 1.00, which matches the envEvento and evento roots built
@@ -267,7 +267,7 @@ namespace FenmeVex.v200
                 using wsNFeRecepcaoEventoV3.RecepcaoEvento xWs = new wsNFeRecepcaoEventoV3.RecepcaoEvento();
                 xWs.SoapVersion = System.Web.Services.Protocols.SoapProtocolVersion.Soap12;
                 xWs.Url = xWS;
-                X509Certificate2 certificado = x509.RetornarCertificado(xCertificado);
+                X509Certificate2 certificado = objCertificado.RetornarCertificado(xCertificado);
                 if (certificado == null)
                 {
                     RetNumero = 1;
